@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TurboUpgradeCard : UpgradeCard
+{
+    public void Initialize(UpgradeManager upgradeManager, int upgradeLevel, int upgradeCost)
+    {
+        Initiailize(upgradeManager, upgradeLevel, upgradeCost);
+    }
+
+    public void OnButtonPressed()
+    {
+        AudioController.instance.PlayButtonClick();
+        upgradeManager.upgradeDialogue.ShowTurboDialogue();
+    }
+}

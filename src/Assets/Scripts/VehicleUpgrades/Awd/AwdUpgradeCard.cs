@@ -1,0 +1,13 @@
+public class AwdUpgradeCard : UpgradeCard
+{
+    public void Initialize(UpgradeManager upgradeManager, int upgradeLevel, int upgradeCost)
+    {
+        Initiailize(upgradeManager, upgradeLevel, upgradeCost);
+    }
+
+    public void OnButtonPressed()
+    {
+        AudioController.instance.PlayButtonClick();
+        upgradeManager.upgradeDialogue.ShowAwdDialogue();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CenterOfMassController : MonoBehaviour
+{
+    public Transform position;
+
+    void Start()
+    {
+        GetComponent<Rigidbody2D>().centerOfMass = position.localPosition;        
+    }
+}

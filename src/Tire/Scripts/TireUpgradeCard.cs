@@ -1,0 +1,11 @@
+public class TireUpgradeCard : UpgradeCard {
+
+    public void Initialize(UpgradeManager upgradeManager, int upgradeLevel, int upgradeCost) {
+        Initiailize(upgradeManager, upgradeLevel, upgradeCost);
+    }
+
+    public void OnButtonPressed() {
+        AudioController.instance.PlayButtonClick();
+        upgradeManager.upgradeDialogue.ShowTireDialogue();
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using TMPro;
+
+public class TicketCollector : MonoBehaviour {
+
+    public static int collectedTickets;
+    private int existingTickets;
+    public TextMeshProUGUI ticketText;
+    public Animator animator;
+
+    void Start() {
+        collectedTickets = 0;
+        existingTickets = GamePreferences.Instance.GetTickets();
+        ticketText.text = (collectedTickets + existingTickets).FormatToString();
+    }
+
+    public void OnReachedTarget(int coinValue) {
+        collectedTickets += coinValue;
+        AddCoins(coinValue);
+    }
+
+    private void AddCoins(int amount) {
+        animator.Play("CoinCollectedAnimation");
+        ticketText.text = (collectedTickets + existingTickets).FormatToString();
+    }
+}
