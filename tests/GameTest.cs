@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The host's part for one test: a fresh player with its own saved-data folder.</summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        EngineHost.Reset(DataPath);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(DataPath, true);
+    }
+
+    /// <summary>Quits and starts the player again on the same saved data, in <paramref name="scene"/>.</summary>
+    protected void Restart(string scene = "Boot")
+    {
+        EngineHost.Reset(DataPath, scene);
+    }
+
+    protected static T Add<T>(string name) where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+}
