@@ -13,6 +13,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         EngineHost.Reset(DataPath);
+        GameSparks.Core.GameSparksServer.Reset();
     }
 
     public void Dispose()
