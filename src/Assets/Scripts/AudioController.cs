@@ -135,14 +135,14 @@ public class AudioController : MonoBehaviour
         if (isSoundOn)
         {
             isSoundOn = false;
-            GamePreferences.Instance.SetSoundToggle(value: false);
+            GamePreferences.Instance.SetSoundToggle(toggle: false);
             SoundManager.globalSoundsVolume = 0f;
             SoundManager.globalUISoundsVolume = 0f;
         }
         else
         {
             isSoundOn = true;
-            GamePreferences.Instance.SetSoundToggle(value: true);
+            GamePreferences.Instance.SetSoundToggle(toggle: true);
             SoundManager.globalSoundsVolume = 1f;
             SoundManager.globalUISoundsVolume = 1f;
         }
@@ -153,13 +153,13 @@ public class AudioController : MonoBehaviour
         if (isMusicOn)
         {
             isMusicOn = false;
-            GamePreferences.Instance.SetMusicToggle(value: false);
+            GamePreferences.Instance.SetMusicToggle(toggle: false);
             SoundManager.globalMusicVolume = 0f;
         }
         else
         {
             isMusicOn = true;
-            GamePreferences.Instance.SetMusicToggle(value: true);
+            GamePreferences.Instance.SetMusicToggle(toggle: true);
             SoundManager.globalMusicVolume = 1f;
         }
     }

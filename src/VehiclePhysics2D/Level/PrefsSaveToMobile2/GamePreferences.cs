@@ -722,11 +722,11 @@ public class GamePreferences : MonoBehaviour {
 
             if (!CurrentPreferenceObj.ContainsKey(TICKETS))
             {
-                CurrentPreferenceObj.Add(TICKETS, GetTickets() + value);
+                CurrentPreferenceObj.Add(TICKETS, GetTickets());
             }
             else
             {
-                CurrentPreferenceObj[TICKETS] = GetTickets() + value;
+                CurrentPreferenceObj[TICKETS] = GetTickets();
             }
         }
 

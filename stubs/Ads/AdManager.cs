@@ -1,0 +1,35 @@
+// Stand-in for the game's AdManager (rewarded-video ads SDK): a video is always ready and is always watched to the end.
+using UnityEngine;
+
+public class AdManager : MonoBehaviour
+{
+    public interface RewardedVideoCallback
+    {
+        void OnVideoClosedFinished();
+    }
+
+    public const string gameOverPlacement = "GameOver";
+    public const string chestGiftPlacement = "ChestGift";
+    public const string doubleTicketsTimePlacement = "DoubleTicketsTime";
+
+    public static AdManager instance;
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+    }
+
+    public bool IsRewardedVideoLoaded(string placement)
+    {
+        return true;
+    }
+
+    // The video "plays" at once; the reward is reported on the caller's (main) thread.
+    public void ShowRewardedVideoAd(RewardedVideoCallback callback, string placement)
+    {
+        callback.OnVideoClosedFinished();
+    }
+}
