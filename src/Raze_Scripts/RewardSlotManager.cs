@@ -136,15 +136,15 @@ public class RewardSlotManager : MonoBehaviour
         int num2 = 0;
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeHat.costumePart) && (bool) ((Object) costume._Hat))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && (bool) ((Object) costume._Hat))
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeHead.costumePart) && (bool) ((Object) costume._Head))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && (bool) ((Object) costume._Head))
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeTop.costumePart) && ((bool) ((Object) costume._Torso) && (bool) ((Object) costume._Shoulder) && (bool) ((Object) costume._ForearmFront) && (bool) ((Object) costume._ForearmBack)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && ((bool) ((Object) costume._Torso) && (bool) ((Object) costume._Shoulder) && (bool) ((Object) costume._ForearmFront) && (bool) ((Object) costume._ForearmBack)))
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeBottom.costumePart) && ((bool) ((Object) costume._Bottom) && (bool) ((Object) costume._Thigh) && (bool) ((Object) costume._Shin) && (bool) ((Object) costume._Foot)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && ((bool) ((Object) costume._Bottom) && (bool) ((Object) costume._Thigh) && (bool) ((Object) costume._Shin) && (bool) ((Object) costume._Foot)))
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeProp.costumePart) && (bool) ((Object) costume._Prop))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && (bool) ((Object) costume._Prop))
                 ++num1;
         }
         MonoBehaviour.print((object) (num1.ToString() + " " + (object) rarity + " costume pieces are available to be unlocked"));
@@ -453,15 +453,15 @@ public class RewardSlotManager : MonoBehaviour
         List<RewardCustomization.CustomizationRewardMeta> rewardMetaList = new List<RewardCustomization.CustomizationRewardMeta>();
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeHat.costumePart) && ((Object) costume._Hat != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && ((Object) costume._Hat != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeHead.costumePart) && ((Object) costume._Head != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && ((Object) costume._Head != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeTop.costumePart) && ((Object) costume._Torso != (Object) null && (Object) costume._Shoulder != (Object) null && ((Object) costume._ForearmFront != (Object) null && (Object) costume._ForearmBack != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && ((Object) costume._Torso != (Object) null && (Object) costume._Shoulder != (Object) null && ((Object) costume._ForearmFront != (Object) null && (Object) costume._ForearmBack != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeBottom.costumePart) && ((Object) costume._Bottom != (Object) null && (Object) costume._Thigh != (Object) null && ((Object) costume._Shin != (Object) null && (Object) costume._Foot != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && ((Object) costume._Bottom != (Object) null && (Object) costume._Thigh != (Object) null && ((Object) costume._Shin != (Object) null && (Object) costume._Foot != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked((CostumeBase) costume, CostumeProp.costumePart) && ((Object) costume._Prop != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && ((Object) costume._Prop != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume));
         }
         return rewardMetaList;

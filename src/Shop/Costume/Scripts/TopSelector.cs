@@ -31,7 +31,7 @@ public class TopSelector : MonoBehaviour, ItemListScrollView.ScrollEventReciever
     void PopulateItems() {
         Dictionary<PlayerCostumeSetting, bool> costumes = new Dictionary<PlayerCostumeSetting, bool>();
         foreach(PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes) {
-            costumes.Add(costume, (GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) || costume._CostumeRarity == PlayerCostumeSetting.CostumeRarityOption.Default) && (costume._Torso != null && costume._Shoulder != null && costume._ForearmBack != null && costume._ForearmFront != null));
+            costumes.Add(costume, (GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) || costume._CostumeRarity == ItemRarity.DEFAULT) && (costume._Torso != null && costume._Shoulder != null && costume._ForearmBack != null && costume._ForearmFront != null));
         }
 
         var sorted = from item in costumes orderby item.Value descending select item;

@@ -467,9 +467,9 @@ public class GamePreferences : MonoBehaviour {
     public bool IsCostumePartUnlocked(PlayerCostumeSetting costume, string part)
     {
         if (!SecurePlayerPrefs.HasKey(COSTUME_UNLOCKED + costume._CostumeTag + part.ConvertToUnderscores()) && CurrentPreferenceObj.ContainsKey(COSTUME_UNLOCKED + costume._CostumeTag + part.ConvertToUnderscores()))
-        { if (costume._CostumeTag.Equals(PlayerCustomizations.defaultCostumeName) || costume._CostumeRarity == CostumeRarity.Default) { return true; } else { return (bool)CurrentPreferenceObj[COSTUME_UNLOCKED + costume._CostumeTag + part.ConvertToUnderscores()]; } }
+        { if (costume._CostumeTag.Equals(PlayerCustomizations.defaultCostumeName) || costume._CostumeRarity == ItemRarity.DEFAULT) { return true; } else { return (bool)CurrentPreferenceObj[COSTUME_UNLOCKED + costume._CostumeTag + part.ConvertToUnderscores()]; } }
         
-            if (costume._CostumeTag.Equals(PlayerCustomizations.defaultCostumeName) || costume._CostumeRarity == CostumeRarity.Default) { return true; } else { return SecurePlayerPrefs.GetBool(COSTUME_UNLOCKED + costume._CostumeTag + part.ConvertToUnderscores()); }
+            if (costume._CostumeTag.Equals(PlayerCustomizations.defaultCostumeName) || costume._CostumeRarity == ItemRarity.DEFAULT) { return true; } else { return SecurePlayerPrefs.GetBool(COSTUME_UNLOCKED + costume._CostumeTag + part.ConvertToUnderscores()); }
   
     }
 
