@@ -31,4 +31,24 @@ public abstract class GameTest : IDisposable
     {
         return new GameObject(name).AddComponent<T>();
     }
+
+    /// <summary>The boot scene's persistent object, found by tag: GameStateManager, GamePreferences, AudioController.</summary>
+    protected static GameObject Managers()
+    {
+        GameObject managers = new GameObject("GameStateManager");
+        managers.tag = "GameStateManager";
+        managers.AddComponent<GameStateManager>();
+        managers.AddComponent<GamePreferences>();
+        managers.AddComponent<AudioController>();
+        return managers;
+    }
+
+    /// <summary>A scene's transition overlay.</summary>
+    protected static TransitionEffect Transition()
+    {
+        GameObject overlay = new GameObject("Transition");
+        overlay.AddComponent<CanvasGroup>();
+        overlay.AddComponent<Animator>();
+        return overlay.AddComponent<TransitionEffect>();
+    }
 }
