@@ -120,7 +120,7 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
                 Debug.LogError(response.Errors.JSON);
             }
 
-            Debug.LogError(response.BaseData.GetGSData("RankLeaderboard").JSON);
+            Debug.LogError(response.BaseData.GetGSData(keySwitch[0]).JSON);
 
             if (_leaderboardsContainerDisplay._LeaderboardDisplayType == LeaderboardsContainerDisplay.LeaderboardDisplayType.Level)
             {
@@ -130,17 +130,17 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
                 Component[] newEntries = new Component[1];
 
                 var display = Instantiate(MonoSingleton<LeaderboardRouter>.Instance.LevelLeaderboardDisplayPrefab);
-                display.SelfShortCode = response.BaseData.GetGSData("RankLeaderboard").GetString("userId");
+                display.SelfShortCode = response.BaseData.GetGSData(keySwitch[0]).GetString("userId");
                 var levelData = new LevelLeaderboardData();
-                levelData.VehicleName = response.BaseData.GetGSData("RankLeaderboard").GetString("VehicleName");
-                levelData.CountryFlagKey = response.BaseData.GetGSData("RankLeaderboard").GetString("country");
-                levelData.IsVip = response.BaseData.GetGSData("RankLeaderboard").GetString("IsVip");
-                levelData.LeaderboardPosition = response.BaseData.GetGSData("RankLeaderboard").GetInt("rank").Value;
-                levelData.Nickname = response.BaseData.GetGSData("RankLeaderboard").GetString("userName");
-                levelData.RankIconKey = response.BaseData.GetGSData("RankLeaderboard").GetString("RankIconKey");
-                levelData.RankName = response.BaseData.GetGSData("RankLeaderboard").GetString("RankName");
-                levelData.Score = response.BaseData.GetGSData("RankLeaderboard").GetInt("Score").Value;
-                levelData.ShortCode = response.BaseData.GetGSData("RankLeaderboard").GetString("userId");
+                levelData.VehicleName = response.BaseData.GetGSData(keySwitch[0]).GetString("VehicleName");
+                levelData.CountryFlagKey = response.BaseData.GetGSData(keySwitch[0]).GetString("country");
+                levelData.IsVip = response.BaseData.GetGSData(keySwitch[0]).GetString("IsVip");
+                levelData.LeaderboardPosition = response.BaseData.GetGSData(keySwitch[0]).GetInt("rank").Value;
+                levelData.Nickname = response.BaseData.GetGSData(keySwitch[0]).GetString("userName");
+                levelData.RankIconKey = response.BaseData.GetGSData(keySwitch[0]).GetString("RankIconKey");
+                levelData.RankName = response.BaseData.GetGSData(keySwitch[0]).GetString("RankName");
+                levelData.Score = response.BaseData.GetGSData(keySwitch[0]).GetInt("Score").Value;
+                levelData.ShortCode = response.BaseData.GetGSData(keySwitch[0]).GetString("userId");
                 display.DisplayData(new LevelLeaderboardDisplay.LevelLeaderboardDisplayData(levelData));
 
                 newRectTransform[0] = display.GetComponent<RectTransform>();
@@ -212,7 +212,7 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
         else
         {
             var list = new List<int>(EntryItems.Keys);
-            var newMaxRanking = 0;
+            var newMaxRanking = MaxRanking;
 
             foreach (var item in list)
             {
@@ -227,7 +227,7 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
                 }
             }
 
-            MaxRanking = newMaxRanking;
+            MaxRanking = newMaxRanking - 1;
         }
     }
 

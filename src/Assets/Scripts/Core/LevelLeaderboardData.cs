@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 // One row of a level leaderboard, as the server sends it.
 [Serializable]
@@ -12,6 +13,20 @@ public class LevelLeaderboardData : PlayerData
     public string RankIconKey;
     public string IsVip;
     public string VehicleName;
+
+    #endregion
+
+    #region Properties
+
+    public Sprite _CountryFlag
+    {
+        get { return DataController.Instance.LoadCountryFlag(CountryFlagKey); }
+    }
+
+    public Sprite _RankIcon
+    {
+        get { return DataController.Instance.LoadRankIcon(RankIconKey); }
+    }
 
     #endregion
 

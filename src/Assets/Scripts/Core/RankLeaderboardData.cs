@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 // One row of the global rank leaderboard, as the server sends it.
 [Serializable]
@@ -11,6 +12,20 @@ public class RankLeaderboardData : PlayerData
     public string RankName;
     public string RankIconKey;
     public string IsVip;
+
+    #endregion
+
+    #region Properties
+
+    public Sprite _CountryFlag
+    {
+        get { return DataController.Instance.LoadCountryFlag(CountryFlagKey); }
+    }
+
+    public Sprite _RankIcon
+    {
+        get { return DataController.Instance.LoadRankIcon(RankIconKey); }
+    }
 
     #endregion
 

@@ -160,12 +160,12 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
                                int _tempcount = 0;
                                foreach (LeaderboardDataResponse._LeaderboardData data in response.Data)
                                {
-                                   if (StatsDisplay.SortByVIP && data.GetStringValue("IsVip") == "true")
+                                   if (StatsDisplay.SortByVIP && data.GetStringValue("IsVip") != "true")
                                    {
-                                       _tempcount++;
+                                       continue;
                                    }
 
-                                   if (!StatsDisplay.SortByVIP && leaderboardType != LeaderboardWindowDisplay.LeaderboardType.Local)
+                                   if (leaderboardType != LeaderboardWindowDisplay.LeaderboardType.Local)
                                    {
                                        _tempcount++;
                                    }
@@ -237,7 +237,7 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
 
                                    count++;
 
-                                   leaderboardsContainerDisplay.LeaderboardWindowDisplay.EntryItems.Add(leaderboardData.LeaderboardPosition, leaderboard.gameObject);
+                                   leaderboardsContainerDisplay.LeaderboardWindowDisplay.EntryItems.Add((int)data.Rank.Value, leaderboard.gameObject);
                                }
 
                                leaderboardsContainerDisplay.DisplayData(new LeaderboardsContainerDisplay.LeaderboardsContainerDisplayData(_components, scrollDirection, isPlayerHighlighted_, highlightImageTransforms_, isUpwards, _rank));

@@ -1,0 +1,7 @@
+// The connecting screen's data: it shows nothing passed in.
+public partial class GameSparksConnectionVerificationDisplay
+{
+    public struct GameSparksConnectionVerificationDisplayData
+    {
+    }
+}
