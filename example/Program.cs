@@ -10,6 +10,11 @@ public static class Program
     public static void Main()
     {
         EngineHost.Reset(scene: "Boot");
+        GameObject managers = new GameObject("GameStateManager");
+        managers.tag = "GameStateManager";
+        managers.AddComponent<GameStateManager>();
+        managers.AddComponent<GamePreferences>();
+        managers.AddComponent<AudioController>();
         new GameObject("GameStart").AddComponent<GameStart>();
         EngineHost.Step(2);
         Console.WriteLine(SceneManager.GetActiveScene().name);

@@ -22,7 +22,7 @@ public class CoreTests : GameTest
         AudioController audio = managers.GetComponent<AudioController>();
         audio.sceneTransition = new AudioClip { name = "transition" };
         TransitionEffect transition = Transition();
-        EngineHost.Step();
+        EngineHost.Step(30);
         GameStateManager game = GameStateManager.Instance;
         game.SelectedLevel = "Italy";
 
@@ -57,7 +57,7 @@ public class CoreTests : GameTest
     {
         Managers();
         Transition();
-        EngineHost.Step();
+        EngineHost.Step(30);
         GameStateManager.Instance.SelectedLevel = null;
         GameStateManager.Instance.OnShowLevel();
         EngineHost.Step(20);

@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Directory.Delete(DataPath, true);
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Exception"));
     }
 
     /// <summary>Quits and starts the player again on the same saved data, in <paramref name="scene"/>.</summary>
