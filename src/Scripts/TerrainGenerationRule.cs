@@ -109,6 +109,7 @@ public class TerrainGenerationRule : MonoBehaviour, ICustomGenerator
     // We access the block data after the block has been generated, but still not shown
     private void MyPostGenerationHandler (Block block) 
     {
+        Spawner.Instance.SpawnAll(block);
     }
 
     // We get notified when an accessory (prop) is generated, world coordinates are supported, so we can add more props by code using this event.

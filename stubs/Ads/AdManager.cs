@@ -1,4 +1,5 @@
-// Stand-in for the game's AdManager (rewarded-video ads SDK): a video is always ready and is always watched to the end.
+// Stand-in for the game's AdManager (rewarded-video ads SDK): a video is ready (unless the host clears
+// videoReady) and is always watched to the end.
 using UnityEngine;
 
 public class AdManager : MonoBehaviour
@@ -14,6 +15,8 @@ public class AdManager : MonoBehaviour
 
     public static AdManager instance;
 
+    public bool videoReady = true;
+
     private void Awake()
     {
         if (instance == null)
@@ -24,7 +27,7 @@ public class AdManager : MonoBehaviour
 
     public bool IsRewardedVideoLoaded(string placement)
     {
-        return true;
+        return videoReady;
     }
 
     // The video "plays" at once; the reward is reported on the caller's (main) thread.

@@ -35,7 +35,7 @@ public class FuelSpawnStrategy : SpawnStrategy
             float fuelSpawnDistance = _fuelSpawnDistances.Peek();
 
             while (_fuelSpawnDistances.Count > 1 && fuelSpawnDistance < vehicleXPosition) {
-                fuelSpawnDistance = _fuelSpawnDistances.Dequeue();
+                _fuelSpawnDistances.Dequeue(); fuelSpawnDistance = _fuelSpawnDistances.Peek();
             }
 
             return fuelSpawnDistance;
