@@ -112,17 +112,17 @@ public class GarageVehicleCamera : MonoBehaviour
             GamePreferences.Instance.SetSelectedVehicleIndex(currentVehicleIndex);
             VehicleChanged();
 
-            selectedVehiclePrefab = VehicleManager.instance.vehicleSpots[previousIndex - 1].vehiclePrefab;
+            selectedVehiclePrefab = VehicleManager.instance.vehicleSpots[dragEndIndex].vehiclePrefab;
             VehicleManager.instance.vehicleSpots[previousIndex].DisableVehicle();
-            VehicleManager.instance.vehicleSpots[previousIndex - 1].EnableVehicle();
+            VehicleManager.instance.vehicleSpots[dragEndIndex].EnableVehicle();
         } 
         else if (previousIndex < dragEndIndex) {
             AudioController.instance.PlayPageSwoosh();
              GamePreferences.Instance.SetSelectedVehicleIndex(currentVehicleIndex);
             VehicleChanged();
-            selectedVehiclePrefab = VehicleManager.instance.vehicleSpots[previousIndex + 1].vehiclePrefab;
+            selectedVehiclePrefab = VehicleManager.instance.vehicleSpots[dragEndIndex].vehiclePrefab;
             VehicleManager.instance.vehicleSpots[previousIndex].DisableVehicle();
-            VehicleManager.instance.vehicleSpots[previousIndex + 1].EnableVehicle();
+            VehicleManager.instance.vehicleSpots[dragEndIndex].EnableVehicle();
         } 
     }
 
