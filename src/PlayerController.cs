@@ -64,6 +64,7 @@ public class PlayerController : MonoBehaviour
                 PlayerCustomizations.Instance.costumes[0]._Thigh, PlayerCustomizations.Instance.costumes[0]._Shin,
                 PlayerCustomizations.Instance.costumes[0]._Foot, true, PlayerCustomizations.Instance.costumes[0]._IsBottomSkirt);
             customizations.UpdateCostumeProp(PlayerCustomizations.Instance.costumes[0]._Prop, true, PlayerCustomizations.Instance.costumes[0]._ShouldPropCoverHand);
+            return;
         }
 
         customizations.UpdateCostumeHat(PlayerCustomizations.Instance.GetEquipedPiece(PlayerCostumePiece.Piece.HAT), true);

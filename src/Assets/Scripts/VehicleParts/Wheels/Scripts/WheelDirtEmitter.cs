@@ -28,7 +28,7 @@ public class WheelDirtEmitter : MonoBehaviour {
             if (col.contacts[0].rigidbody != null && col.contacts[0].rigidbody.gameObject.layer == LayerMask.NameToLayer("Ground")) {
                 ContactPoint2D contact = col.contacts[0];
                 //while driving or reversing, it emits dirts once the wheel has slipped or the vehicle is fast enough
-                if (controller.state == VehicleController.VehicleState.DRIVING || controller.state == VehicleController.VehicleState.REVERSING) {
+                if (controller.state == VehicleController.VehicleState.ACCELERATING || controller.state == VehicleController.VehicleState.REVERSING) {
                     if (Mathf.Abs(col.relativeVelocity.x) > slipThreshold) {
                         hasSlipped = true;
                     }
