@@ -15,6 +15,7 @@ public static class Program
         managers.AddComponent<GameStateManager>();
         managers.AddComponent<GamePreferences>();
         managers.AddComponent<AudioController>();
+        managers.AddComponent<TuningPartsController>();
         new GameObject("GameStart").AddComponent<GameStart>();
         EngineHost.Step(2);
         Console.WriteLine(SceneManager.GetActiveScene().name);

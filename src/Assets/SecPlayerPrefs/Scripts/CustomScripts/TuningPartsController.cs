@@ -120,7 +120,7 @@ public class TuningPartsController : MonoBehaviour
 
     public TuningPartSettingsElement GetNext(TuningPart part)
     {
-        return TuningPartSettings.First(x => x.Type == part.Type).Settings[part.Level + 1];
+        return TuningPartSettings.First(x => x.Type == part.Type).Settings[System.Math.Min(part.Level, part.MaxLevel - 1)];
     }
 
     public List<TuningPart> GetEquipedParts
@@ -178,7 +178,7 @@ public class TuningPartsController : MonoBehaviour
             int level = SecurePlayerPrefs.GetInt(string.Format("{0}:{1}:level", vehicleName, names[i]));
             int pieses = SecurePlayerPrefs.GetInt(string.Format("{0}:{1}:pieces", vehicleName, names[i]));
 
-            if (vehicle == VehicleUpgradeManager.Vehicle.Yugo && level == 0)
+            if (vehicleName == VehicleUpgradeManager.Vehicle.Yugo.ToString() && level == 0)
             {
                 level = 1;
             }
@@ -200,11 +200,12 @@ public class TuningPartsController : MonoBehaviour
         var source = TuningPartSettings.First(x => x.Type == type).Settings;
         result.MaxLevel = source.Count;
         result.Level = level;
+        result.Pieces = pieses;
 
         result.Values = new List<TuningPartValue>();
         if (level > 0)
         {
-            result.Values = source[level].Values;
+            result.Values = source[level - 1].Values;
         }
         else
         {

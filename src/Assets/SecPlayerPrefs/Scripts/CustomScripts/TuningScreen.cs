@@ -77,7 +77,7 @@ public class TuningScreen : MonoBehaviour
             selectedSlot.EquipText.SetActive(false);
             selectedSlot.UpequipText.SetActive(false);
         }
-        if (slot == selectedSlot) // if selected slot was pressed again
+        if (slot == selectedSlot && slot.isActive) // if selected slot was pressed again
         {
             if (equiped) // allready equiped, equip empty
             {
