@@ -78,8 +78,6 @@ public class CostumeProp : CustomizationItem
 
     public void SetSelected()
     {
-        isSelected = true;
-        OnItemSelected();
         if (costumeInstance)
         {
             if (costume._Prop != null)
@@ -89,9 +87,11 @@ public class CostumeProp : CustomizationItem
         }
         else
         {
-            propSelector.costumeManager.OnCostumePropSelected(this);
             propSelector.OnItemPressed(index);
+            propSelector.costumeManager.OnCostumePropSelected(this);
         }
+        isSelected = true;
+        OnItemSelected();
     }
 
     public void OnButtonPressed()

@@ -85,8 +85,6 @@ public class CostumeTop : CustomizationItem
     public void SetSelected()
     {
 
-        isSelected = true;
-        OnItemSelected();
         if (costumeInstance)
         {
             if (costume._Torso != null || costume._Shoulder != null || costume._ForearmFront != null || costume._ForearmBack != null)
@@ -99,6 +97,8 @@ public class CostumeTop : CustomizationItem
             topSelector.costumeManager.OnCostumeTopSelected(this);
             topSelector.OnItemPressed(index);
         }
+        isSelected = true;
+        OnItemSelected();
 
 
     }

@@ -39,7 +39,7 @@ public class BottomSelector : MonoBehaviour, ItemListScrollView.ScrollEventRecie
         foreach (var costume in PlayerCustomizations.Instance.costumes)
         {
             unlockStateCostumes.Add(costume, ((GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) ||
-                costume._CostumeRarity is ItemRarity.COMMON) && costume._Bottom != null && costume._Thigh != null && costume._Shin != null 
+                costume._CostumeRarity is ItemRarity.DEFAULT) && costume._Bottom != null && costume._Thigh != null && costume._Shin != null 
                 && costume._Foot != null));
         }
 

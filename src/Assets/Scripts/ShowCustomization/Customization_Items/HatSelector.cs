@@ -33,7 +33,7 @@ public class HatSelector : MonoBehaviour, ItemListScrollView.ScrollEventReciever
         Dictionary<PlayerCostumeSetting, bool> unlockedStates = new Dictionary<PlayerCostumeSetting, bool>();
 
         foreach(PlayerCostumeSetting cos in PlayerCustomizations.Instance.costumes) {
-            unlockedStates.Add(cos, (GamePreferences.Instance.IsCostumePartUnlocked(cos,CostumeHat.costumePart) || cos._CostumeRarity.Equals(ItemRarity.COMMON)) && cos._Hat != null);
+            unlockedStates.Add(cos, (GamePreferences.Instance.IsCostumePartUnlocked(cos,CostumeHat.costumePart) || cos._CostumeRarity.Equals(ItemRarity.DEFAULT)) && cos._Hat != null);
         }
 
         var itemsInit = unlockedStates.OrderByDescending(item=>item.Value);
