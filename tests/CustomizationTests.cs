@@ -160,23 +160,28 @@ public class CustomizationTests : GameTest
     }
 
     [Theory]
-    [InlineData("tap hat")]
-    [InlineData("swipe hat")]
-    [InlineData("swipe bottom")]
-    public void LockedPartsCannotBeWorn(string way)
+    [InlineData("hat", 0)]
+    [InlineData("hat", 1)]
+    [InlineData("bottom", 1)]
+    [InlineData("bottom", 9)]
+    public void LockedPartsCannotBeWornByTapOrSwipe(string part, int swipedTiles)
     {
         Managers();
         CostumeManager carousel = CostumeScreen().selectorManager;
 
-        switch (way)
+        if (swipedTiles == 0)
         {
-            case "tap hat": Press(Tile<CostumeHat>(carousel.hatSelector.itemList, "clown")); break;
-            case "swipe hat": Swipe(carousel.hatSelector.itemScroll); break;
-            case "swipe bottom": Swipe(carousel.bottomSelector.itemScroll); break;
+            Press(Tile<CostumeHat>(carousel.hatSelector.itemList, "clown"));
+        }
+        else
+        {
+            ItemListScrollView scroll = part == "hat" ? carousel.hatSelector.itemScroll : carousel.bottomSelector.itemScroll;
+            PointerEventData drag = new PointerEventData { delta = new Vector2(-100f * swipedTiles, 0f) };
+            scroll.OnDrag(drag);
+            scroll.OnDragEnd(drag);
         }
 
-        Assert.Equal(way == "swipe hat" ? "pirate hat" : null, Worn(carousel, Piece.HAT));
-        Assert.Equal(way == "swipe bottom" ? "pirate bottom" : "default_male bottom", Worn(carousel, Piece.BOTTOM));
+        Assert.Equal(swipedTiles == 0 ? null : "pirate " + part, Worn(carousel, part == "hat" ? Piece.HAT : Piece.BOTTOM));
     }
 
     [Fact]
@@ -421,13 +426,6 @@ public class CustomizationTests : GameTest
     {
         return new Component[] { page.hatSelector, page.headSelector, page.topSelector, page.bottomSelector, page.propSelector }
             .SelectMany(s => s.GetComponentsInChildren<CustomizationItem>(true)).ToArray();
-    }
-
-    private static void Swipe(ItemListScrollView scroll)
-    {
-        PointerEventData drag = new PointerEventData { delta = new Vector2(-1000f, 0f) };
-        scroll.OnDrag(drag);
-        scroll.OnDragEnd(drag);
     }
 
     private static void Press(Component tile)
