@@ -559,8 +559,9 @@ public class DrivingTests : GameTest
         upgrades.tireUpgrades = Levels(i => new VehicleUpgradeManager.TireUpgrade { friction = 1 + i, minFriction = .5f });
         upgrades.suspensionUpgrades = Levels(i => new VehicleUpgradeManager.SuspensionUpgrade { centerOfMass = new Vector2(0, -i) });
         upgrades.fuelUpgrades = Levels(i => new VehicleUpgradeManager.FuelUpgrade { duration = 4 * (i + 1) });
+        upgrades.awdUpgrades = Levels(i => new VehicleUpgradeManager.AwdUpgrade { balance = .5f });
 
-        c.FwdPower = .5f; c.RwdPower = 1f; c.forwardTorqueMin = 100f; c.brakeTorque = 500f;
+        c.RwdPower = 1f; c.forwardTorqueMin = 100f; c.brakeTorque = 500f;
         c.brakeDelivery.duration = .5f; c.torqueDelivery.decreaseFactor = 2f;
         c.centerOfMass = Part<Transform>(root, "Center of mass");
         air.obstaclesMask = 1 << Ground; air.airingGravity = .85f;

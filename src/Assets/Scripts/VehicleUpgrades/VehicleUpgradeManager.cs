@@ -98,6 +98,7 @@ public class VehicleUpgradeManager : MonoBehaviour
         controller.forwardTorqueMax = engineUpgrades[turboUpgradeLevel].torque;
         controller.torqueDelivery.duration = engineUpgrades[turboUpgradeLevel].turboLag;
         controller.forwardSpeed = gearboxUpgrades[gearboxUpgradeLevel].speed;
+        controller.FwdPower = awdUpgrades[awdUpgradeLevel].balance;
 
         controller.wheelMaterial = new PhysicsMaterial2D();
         controller.tireGrip = tireUpgrades[tireUpgradeLevel].friction;
