@@ -207,7 +207,7 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
                 }
             }
 
-            MinRanking = newMinRanking;
+            MinRanking = newMinRanking + 1;
         }
         else
         {

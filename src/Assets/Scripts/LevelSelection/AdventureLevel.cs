@@ -145,6 +145,7 @@ public class AdventureLevel : MonoBehaviour
                 _leaderboardInfoContainer.DeactivateGameObject();
         }
 
+        InitializeLevelDisplayValues();
     }
 
     public void OnButtonPressed()
