@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,10 +13,21 @@ public static class Program
         EngineHost.Reset(scene: "Boot");
         GameObject managers = new GameObject("GameStateManager");
         managers.tag = "GameStateManager";
+        managers.SetActive(false);
         managers.AddComponent<GameStateManager>();
         managers.AddComponent<GamePreferences>();
         managers.AddComponent<AudioController>();
-        managers.AddComponent<TuningPartsController>();
+        // The scene gives the tuning controller every part type, here with the levels of its own fume boost.
+        TuningPartsController tuning = managers.AddComponent<TuningPartsController>();
+        List<TuningPartSettings> parts = (List<TuningPartSettings>)EngineHost.Get(tuning, "TuningPartSettings");
+        foreach (TuningPartType type in Enum.GetValues(typeof(TuningPartType)))
+        {
+            if (type != parts[0].Type)
+            {
+                parts.Add(new TuningPartSettings { Type = type, Settings = parts[0].Settings, PartDescription = parts[0].PartDescription });
+            }
+        }
+        managers.SetActive(true);
         new GameObject("GameStart").AddComponent<GameStart>();
         EngineHost.Step(2);
         Console.WriteLine(SceneManager.GetActiveScene().name);
