@@ -27,6 +27,9 @@ public partial class MainMenuDisplay : DisplaySingleton<MainMenuDisplay, MainMen
 
     [SerializeField]
     private TextMeshProUGUI _drivingExperienceTextField;
+
+    [SerializeField]
+    private GameObject _gemShop;
     #endregion
 
     #region Properties
@@ -140,6 +143,11 @@ public partial class MainMenuDisplay : DisplaySingleton<MainMenuDisplay, MainMen
     {
         _drivingExperienceTextField.text = GamePreferences.Instance.GetTotalDistance().FormatToString() + LocalizationService.Instance.GetTextByKey("unit_meters");
         _highscoreTextField.text = GamePreferences.Instance.GetEveryLevelBest().FormatToString() + LocalizationService.Instance.GetTextByKey("unit_meters");
+        if (GameStateManager.Instance.shouldShowGemShop)
+        {
+            GameStateManager.Instance.shouldShowGemShop = false;
+            _gemShop.SetActive(true);
+        }
     }
 
     public override void Open()
