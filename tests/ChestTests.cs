@@ -343,10 +343,12 @@ public class ChestTests : GameTest
         dialog = Make<ChestDialogue>();
         DailyChest daily = Make<DailyChest>();
         (daily.chestRevealScreen, daily.chestDialog, daily.hours, daily.minCoinReward, daily.maxCoinReward) = (reveal, dialog, 1, 100, 100);
+        daily.elapsedHours = 1; // the game's own clock offset for testing: the first-play stamp can be today's midnight
         EngineHost.Step();
         Assert.Equal((true, "00:00:00"), (daily.availableChest.activeSelf, daily.timerText.text));
 
         daily.OnAvailableChestPressed();
+        daily.elapsedHours = 0;
         Done();
         Assert.Equal(100, GamePreferences.Instance.GetCoins());
         Assert.True(daily.unavailableChest.activeSelf);
@@ -354,7 +356,7 @@ public class ChestTests : GameTest
         daily.OnUnavailableChestPressed();
         Assert.Equal(("Free chest", daily.timerText.text), (dialog.chestText.text, dialog.timeText.text));
 
-        daily.elapsedHours = 1; // the game's own clock offset for testing: the hour has passed
+        daily.elapsedHours = 1;
         EngineHost.Step(1, 1f);
         Assert.True(daily.availableChest.activeSelf);
     }
