@@ -44,7 +44,7 @@ public class TransitionEffect : MonoBehaviour {
     IEnumerator HideAnimation() {
         yield return new WaitForFixedUpdate();
         yield return new WaitForSeconds(0.2f);
-        callback?.OnScreenHidden();
+        callback.OnScreenHidden();
     }
 
     private void ShowScreen() {
