@@ -92,11 +92,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledField && gameObject != null && gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour

@@ -44,7 +44,6 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float friction = 0.4f;
-        public float bounciness;
     }
 
     public class Collider2D : Behaviour
@@ -103,7 +102,6 @@ namespace UnityEngine
     public class WheelJoint2D : Joint2D
     {
         public JointMotor2D motor;
-        public bool useMotor;
     }
 
     public struct RaycastHit2D
