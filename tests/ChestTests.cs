@@ -128,16 +128,6 @@ public class ChestTests : GameTest
         EngineHost.Step(2, 1f);
     }
 
-    private static T Asset<T>(params object[] fields) where T : ScriptableObject
-    {
-        T asset = ScriptableObject.CreateInstance<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.Set(asset, (string)fields[i], fields[i + 1]);
-        }
-        return asset;
-    }
-
     private static PlayerCostumeSetting Costume(string tag, ItemRarity rarity) => Asset<PlayerCostumeSetting>("costumeTag", tag, "costumeRarity", rarity, "hat", new Sprite());
 
     private static bool HatUnlocked(PlayerCostumeSetting costume) => GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart);

@@ -33,6 +33,17 @@ public abstract class GameTest : IDisposable
         return new GameObject(name).AddComponent<T>();
     }
 
+    /// <summary>A scriptable asset with the given field values, as the editor saves it: name, value, name, value …</summary>
+    protected static T Asset<T>(params object[] fields) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        for (int i = 0; i < fields.Length; i += 2)
+        {
+            EngineHost.Set(asset, (string)fields[i], fields[i + 1]);
+        }
+        return asset;
+    }
+
     /// <summary>The boot scene's persistent object, found by tag: GameStateManager, GamePreferences, AudioController.</summary>
     protected static GameObject Managers()
     {

@@ -17,16 +17,6 @@ public class ShopTests : GameTest
         return go.AddComponent<T>();
     }
 
-    private static T Asset<T>(params object[] fields) where T : ScriptableObject
-    {
-        T asset = ScriptableObject.CreateInstance<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            EngineHost.Set(asset, (string)fields[i], fields[i + 1]);
-        }
-        return asset;
-    }
-
     // The store (with its product list, or not ready yet) and the menu wallet holding the gems and 100 coins.
     private static Purchaser Player(int gems, bool storeReady = true)
     {

@@ -250,13 +250,6 @@ public class TutorialTests : GameTest
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
-    private static T Asset<T>(params object[] fields) where T : ScriptableObject
-    {
-        T asset = ScriptableObject.CreateInstance<T>();
-        for (int i = 0; i < fields.Length; i += 2) EngineHost.Set(asset, (string)fields[i], fields[i + 1]);
-        return asset;
-    }
-
     /// <summary>The jeep: body, two wheels with ground sensors, the driver.</summary>
     private void Vehicle()
     {
