@@ -13,6 +13,12 @@ public class CollectableItem : MonoBehaviour {
         layPosition = transform.localPosition;
     }
 
+    // True when the item is not yet taken, the collider is on one of the mask's layers and the run is on.
+    protected bool IsTakenBy(Collider2D collider, LayerMask mask) {
+        return !isCollected && mask.IsLayerInLayerMask(collider.gameObject.layer)
+            && GameplayStateController.Instance.gameState == GameplayStateController.GameState.PLAYING;
+    }
+
     protected void Update() {
         if (!isCollected) {
             transform.localPosition = layPosition + new Vector3(0f, Mathf.Sin(Time.time * hoverSpeed) * hoverHeight, 0f);

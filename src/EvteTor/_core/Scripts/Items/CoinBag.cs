@@ -9,12 +9,7 @@ public class CoinBag : CollectableItem
 
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        if (isCollected || !collisionMask.IsLayerInLayerMask(collider.gameObject.layer))
-        {
-            return;
-        }
-
-        if (GameplayStateController.Instance.gameState != GameplayStateController.GameState.PLAYING)
+        if (!IsTakenBy(collider, collisionMask))
         {
             return;
         }
