@@ -149,7 +149,7 @@ namespace UnityEngine
             }
             if (parent != null)
             {
-                clone.transform.SetParent(parent);
+                clone.transform.SetParentRaw(parent);
             }
             if (position.HasValue)
             {
