@@ -14,14 +14,14 @@ public class CustomizationTests : GameTest
     {
         Managers();
         GamePreferences.Instance.SetSelectedVehicleIndex(1);
-        GamePreferences.Instance.SetVehiclePaintJobUnlocked("buggy", "flames");
-        VehiclePaintJobSetting[] paints = { Paint("gold", ItemRarity.LEGENDARY), Paint("flames", ItemRarity.RARE), Paint("stripes", ItemRarity.COMMON), Paint("default", ItemRarity.DEFAULT) };
+        GamePreferences.Instance.SetVehiclePaintJobUnlocked("buggy", "tiger stripes");
+        VehiclePaintJobSetting[] paints = { Paint("gold", ItemRarity.LEGENDARY), Paint("tiger stripes", ItemRarity.RARE), Paint("stripes", ItemRarity.COMMON), Paint("default", ItemRarity.DEFAULT) };
         GameObject buggy = Vehicle("buggy", paints, new VehicleWheelSetting[0]);
         PaintJobManager manager = Screen<PaintJobManager>(m => m.paintJobPrefab = Tile<PaintJob>("icon"), Vehicle("jeep", paints, new VehicleWheelSetting[0]), buggy);
         SpriteRenderer body = manager.vehicleSpot.vehicle.GetComponent<VehiclePaintJobs>().bodyParts[0];
 
         PaintJob[] tiles = manager.GetComponentsInChildren<PaintJob>();
-        Assert.Equal(new[] { "default", "flames", "stripes", "gold" }, tiles.Select(t => t.paintJob._UniqueID));
+        Assert.Equal(new[] { "default", "tiger stripes", "stripes", "gold" }, tiles.Select(t => t.paintJob._UniqueID));
         Assert.Equal(new[] { manager.defaultBack, manager.rareBack, manager.commonBack, manager.legendaryBack }, tiles.Select(t => t.background.sprite));
         Assert.Equal(new[] { false, false, true, true }, tiles.Select(t => t.lockIcon.activeSelf));
         Assert.Equal(new Color(.25f, .25f, .25f), tiles[3].icon.color);
@@ -31,11 +31,11 @@ public class CustomizationTests : GameTest
         tiles[2].OnButtonPressed();
         Assert.Same(tiles[0], manager.selectedPaintJob);
         tiles[1].OnButtonPressed();
-        Assert.Equal("flames body", body.sprite.name);
+        Assert.Equal("tiger stripes body", body.sprite.name);
         Assert.Equal(new[] { false, true, false, false }, tiles.Select(t => t.selectedHighlight.activeSelf));
 
         manager.CommitChangesOnExit();
-        Assert.Equal("flames", GamePreferences.Instance.GetSelectedVehiclePaintJob("buggy"));
+        Assert.Equal("tiger_stripes", GamePreferences.Instance.GetSelectedVehiclePaintJob("buggy"));
         Assert.Equal("default", GamePreferences.Instance.GetSelectedVehiclePaintJob("jeep"));
         foreach (string scene in new[] { "Garage", "LevelItaly" })
         {
@@ -43,8 +43,14 @@ public class CustomizationTests : GameTest
             Managers();
             GameObject vehicle = UnityEngine.Object.Instantiate(buggy);
             EngineHost.Step();
-            Assert.Equal("flames body", vehicle.GetComponent<VehiclePaintJobs>().bodyParts[0].sprite.name);
+            Assert.Equal("tiger stripes body", vehicle.GetComponent<VehiclePaintJobs>().bodyParts[0].sprite.name);
         }
+
+        Restart("Customizations");
+        Managers();
+        manager = Screen<PaintJobManager>(m => m.paintJobPrefab = Tile<PaintJob>("icon"), Vehicle("jeep", paints, new VehicleWheelSetting[0]), buggy);
+        Assert.Equal("tiger stripes", manager.selectedPaintJob.paintJob._UniqueID);
+        Assert.True(manager.selectedPaintJob.selectedHighlight.activeSelf);
     }
 
     [Fact]

@@ -40,7 +40,7 @@ public class PaintJob : CustomizationItem
             icon.color = new Color(.25f, .25f, .25f);
         }
 
-        isSelected = GamePreferences.Instance.GetSelectedVehiclePaintJob(paintJobManager.vehicleSpot.vehicle.GetComponent<VehicleUpgradeManager>().nonChangeableID).Equals(paintJob._UniqueID);
+        isSelected = GamePreferences.Instance.GetSelectedVehiclePaintJob(paintJobManager.vehicleSpot.vehicle.GetComponent<VehicleUpgradeManager>().nonChangeableID).Equals(paintJob._UniqueID.ConvertToUnderscores());
         if (isSelected)
         {
             OnItemSelected();
