@@ -16,8 +16,9 @@ public class CustomizationTests : GameTest
         GamePreferences.Instance.SetSelectedVehicleIndex(1);
         GamePreferences.Instance.SetVehiclePaintJobUnlocked("buggy", "tiger stripes");
         VehiclePaintJobSetting[] paints = { Paint("gold", ItemRarity.LEGENDARY), Paint("tiger stripes", ItemRarity.RARE), Paint("stripes", ItemRarity.COMMON), Paint("default", ItemRarity.DEFAULT) };
+        GameObject jeep = Vehicle("jeep", paints, new VehicleWheelSetting[0]);
         GameObject buggy = Vehicle("buggy", paints, new VehicleWheelSetting[0]);
-        PaintJobManager manager = Screen<PaintJobManager>(m => m.paintJobPrefab = Tile<PaintJob>("icon"), Vehicle("jeep", paints, new VehicleWheelSetting[0]), buggy);
+        PaintJobManager manager = Screen<PaintJobManager>(m => m.paintJobPrefab = Tile<PaintJob>("icon"), jeep, buggy);
         SpriteRenderer body = manager.vehicleSpot.vehicle.GetComponent<VehiclePaintJobs>().bodyParts[0];
 
         PaintJob[] tiles = manager.GetComponentsInChildren<PaintJob>();
@@ -48,7 +49,7 @@ public class CustomizationTests : GameTest
 
         Restart("Customizations");
         Managers();
-        manager = Screen<PaintJobManager>(m => m.paintJobPrefab = Tile<PaintJob>("icon"), Vehicle("jeep", paints, new VehicleWheelSetting[0]), buggy);
+        manager = Screen<PaintJobManager>(m => m.paintJobPrefab = Tile<PaintJob>("icon"), jeep, buggy);
         Assert.Equal("tiger stripes", manager.selectedPaintJob.paintJob._UniqueID);
         Assert.True(manager.selectedPaintJob.selectedHighlight.activeSelf);
     }
