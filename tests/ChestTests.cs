@@ -333,18 +333,18 @@ public class ChestTests : GameTest
         dialog = Make<ChestDialogue>();
         DailyChest daily = Make<DailyChest>();
         (daily.chestRevealScreen, daily.chestDialog, daily.hours, daily.minCoinReward, daily.maxCoinReward) = (reveal, dialog, 1, 100, 100);
-        daily.elapsedHours = 1; // the game's own clock offset for testing: the first-play stamp can be today's midnight
         EngineHost.Step();
         Assert.Equal((true, "00:00:00"), (daily.availableChest.activeSelf, daily.timerText.text));
 
         daily.OnAvailableChestPressed();
-        daily.elapsedHours = 0;
         Done();
         Assert.Equal(100, GamePreferences.Instance.GetCoins());
         Assert.True(daily.unavailableChest.activeSelf);
         Assert.StartsWith("00:59:5", daily.timerText.text);
+        dialog.coinRewards.SetActive(false); // as a chest without coins left it
         daily.OnUnavailableChestPressed();
         Assert.Equal(("Free chest", daily.timerText.text), (dialog.chestText.text, dialog.timeText.text));
+        Assert.Equal((true, "100 - 100"), (dialog.coinRewards.activeSelf, dialog.coinsText.text));
 
         daily.elapsedHours = 1;
         EngineHost.Step(1, 1f);
@@ -453,11 +453,14 @@ public class ChestTests : GameTest
         ChestDialogueCustomizations parts = dialog.customizations;
         Assert.Equal((true, false, true), (parts.commonParts.activeSelf, parts.rareParts.activeSelf, parts.legendaryParts.activeSelf));
         Assert.Equal(("60%", "10%"), (parts.commonChance.text, parts.legendaryChance.text));
+        Assert.False(dialog.coinRewards.activeSelf);
 
         GamePreferences.Instance.SetCostumePartUnlocked("farmer", CostumeHat.costumePart);
         GamePreferences.Instance.SetCostumePartUnlocked("knight", CostumeHat.costumePart);
+        (cards[2].minCoinReward, cards[2].maxCoinReward) = (100, 200);
         cards[2].OnButtonPressed();
         Assert.False(parts.gameObject.activeSelf);
+        Assert.Equal((true, "100 - 200"), (dialog.coinRewards.activeSelf, dialog.coinsText.text));
     }
 
     [Fact]

@@ -102,6 +102,11 @@ public class CoreTests : GameTest
     {
         Managers();
         GamePreferences prefs = GamePreferences.Instance;
+        prefs.CurrentPreferenceObj[GamePreferences.COINS] = 400L; // restored from the cloud, not yet on this device
+        prefs.CurrentPreferenceObj[GamePreferences.GEMS] = 10L;
+        prefs.AddCoins(100);
+        prefs.AddGems(2);
+        Assert.Equal((500, 12), (prefs.GetCoins(), prefs.GetGems()));
         prefs.SetCoins(500);
         prefs.AddCoins(250);
         prefs.SetGems(12);

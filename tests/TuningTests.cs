@@ -233,6 +233,12 @@ public class TuningTests : GameTest
         Assert.Equal(2f, fume.Values[0].Value);
         Assert.Equal(50, wallet.coins);
         Assert.Equal(50, GamePreferences.Instance.GetCoins());
+
+        Restart();
+        tuning = Tuning(Buggy);
+        tuning.OnVehicleChanged();
+        fume = tuning.GetAvailableParts.First(p => p.Type == TuningPartType.FumeBoost);
+        Assert.Equal((2, 2), (fume.Level, fume.Pieces));
     }
 
     [Theory]

@@ -357,6 +357,11 @@ public class RewardSlotManager : MonoBehaviour
                         if (_demoItemCounter == 0)
                         {
                             RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(slotMeta1, 0);
+                            if (reward == null)
+                            {
+                                rewardSlot.ResetCustomizationReward();
+                                break;
+                            }
                             this.takenRewards.Add(reward);
                             rewardSlot.RevealCustomizationReward(this.chest, reward);
                             _demoItemCounter++;
@@ -365,6 +370,11 @@ public class RewardSlotManager : MonoBehaviour
                         else
                         {
                             RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(slotMeta1, 1);
+                            if (reward == null)
+                            {
+                                rewardSlot.ResetCustomizationReward();
+                                break;
+                            }
                             this.takenRewards.Add(reward);
                             rewardSlot.RevealCustomizationReward(this.chest, reward);
                         }

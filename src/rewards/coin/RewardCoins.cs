@@ -12,7 +12,7 @@ public class RewardCoins : MonoBehaviour
     {
         this.callback = callback;
 
-        int amount = Random.Range(chest.minCoinReward, chest.maxCoinReward);
+        int amount = Random.Range(chest.minCoinReward, chest.maxCoinReward + 1);
 
         amountText.text = amount.FormatToString();
         rewardAmount = amount;

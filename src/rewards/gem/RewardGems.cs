@@ -12,7 +12,7 @@ public class RewardGems : MonoBehaviour
     {
         this.callback = callback;
 
-        int amount = Random.Range(chest.minGemReward, chest.maxGemReward);
+        int amount = Random.Range(chest.minGemReward, chest.maxGemReward + 1);
 
         amountText.text = amount.FormatToString();
         rewardAmount = amount;

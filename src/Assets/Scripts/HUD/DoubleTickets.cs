@@ -144,7 +144,7 @@ public class DoubleTickets : MonoBehaviour, MissingGemsDialogue.MissingGemsListe
         }
         else
         {
-            remainingTime = remainingTime.FormatTime(timeRemaining.Hours, timeRemaining.Minutes, timeRemaining.Seconds);
+            remainingTime = remainingTime.FormatTime((int)timeRemaining.TotalHours, timeRemaining.Minutes, timeRemaining.Seconds);
         }
 
         return remainingTime;

@@ -51,7 +51,7 @@ public class DailyChest : MonoBehaviour
         var timeStamp = GamePreferences.Instance.GetFreeChestTimeStamp();
         if (string.IsNullOrEmpty(timeStamp))
         {
-            timeStamp = new System.DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, (System.DateTime.Now.Day - 3) <= 0 ? 1 : System.DateTime.Now.Day - 3).ToString();
+            timeStamp = System.DateTime.Now.AddDays(-3).ToString();
         }
 
         var prevTime = System.DateTime.Parse(timeStamp);

@@ -632,7 +632,7 @@ public class GamePreferences : MonoBehaviour {
 
     public void AddCoins(int value)
     {
-        int totalCoins = SecurePlayerPrefs.GetInt(COINS);
+        int totalCoins = GetCoins();
         SecurePlayerPrefs.SetInt(COINS, value + totalCoins);
 
         if (!CurrentPreferenceObj.ContainsKey(COINS))
@@ -647,7 +647,7 @@ public class GamePreferences : MonoBehaviour {
 
     public void AddGems(int value)
     {
-        int totalGems = SecurePlayerPrefs.GetInt(GEMS);
+        int totalGems = GetGems();
         SecurePlayerPrefs.SetInt(GEMS, value + totalGems);
 
         if (!CurrentPreferenceObj.ContainsKey(GEMS))
@@ -689,7 +689,8 @@ public class GamePreferences : MonoBehaviour {
         {
             Debug.Log("The next day has begun since last time collected tickets.");
             SecurePlayerPrefs.SetString(TICKETS_TIME_STAMP, DateTime.Now.ToString());
-            SecurePlayerPrefs.SetInt(TICKETS, 0);
+            CurrentPreferenceObj[TICKETS_TIME_STAMP] = DateTime.Now.ToString();
+            SetTickets(0);
 
             return 0;
         }

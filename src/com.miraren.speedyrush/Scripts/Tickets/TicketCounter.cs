@@ -43,7 +43,7 @@ public class TicketCounter : MonoBehaviour {
             counterRoutine = StartCoroutine(CountTickets(-cost));
         }
         else {
-            StartCoroutine(CountTickets(-cost));
+            counterRoutine = StartCoroutine(CountTickets(-cost));
         }
 
         return true;
@@ -58,7 +58,7 @@ public class TicketCounter : MonoBehaviour {
             counterRoutine = StartCoroutine(CountTickets(amount));
         }
         else {
-            StartCoroutine(CountTickets(amount));
+            counterRoutine = StartCoroutine(CountTickets(amount));
         }
     }
 

@@ -56,6 +56,7 @@ public class BalanceDialogueContent : MonoBehaviour, MissingCoinsDialogue.Missin
         {
             imageNormal.SetActive(true);
             imageMax.SetActive(false);
+            comIncreaseText.gameObject.SetActive(true);
             levelText.text = $"{currentUpgradeLevel} / 25";
             comIncreaseText.text = $"+{centerOfMassIncrease.ToString()}";
             costText.text = cost.FormatToString();

@@ -281,6 +281,10 @@ public class TuningPartsController : MonoBehaviour
                     part.Level++;
                     part.Pieces -= next.Pieces;
                     part.Values = next.Values;
+
+                    string vehicleName = System.Enum.GetName(typeof(VehicleUpgradeManager.Vehicle), vehicle);
+                    SecurePlayerPrefs.SetInt(string.Format("{0}:{1}:level", vehicleName, part.Type), part.Level);
+                    SecurePlayerPrefs.SetInt(string.Format("{0}:{1}:pieces", vehicleName, part.Type), part.Pieces);
                 }
             }
         }

@@ -86,7 +86,7 @@ public class TuningScreen : MonoBehaviour
             }
             else if (this.equiped.Exists(x => x.Type == slot.Type && !x.isEmpty)) // part of this tyoe allready equiped, just animation
             {
-                this.equiped.First(x => x.Type == slot.Type).Animate();
+                this.equiped.First(x => x.Type == slot.Type && !x.isEmpty).Animate();
                 slot.Animate();
             }
             else if (this.equiped.Exists(x => x.isEmpty))

@@ -84,6 +84,7 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
         }
         else
         {
+            coinRewards.gameObject.SetActive(true);
             coinsText.text = chest.minCoinReward.FormatToString() + " - " + chest.maxCoinReward.FormatToString();
         }
 
@@ -122,6 +123,7 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
         }
         else
         {
+            coinRewards.gameObject.SetActive(true);
             coinsText.text = chest.minCoinReward.FormatToString() + " - " + chest.maxCoinReward.FormatToString();
         }
 
@@ -189,6 +191,7 @@ public class ChestDialogue : Dialogue, MissingCoinsDialogue.MissingCoinsListener
         }
         else
         {
+            coinRewards.gameObject.SetActive(true);
             coinsText.text = chest.minCoinReward.FormatToString() + " - " + chest.maxCoinReward.FormatToString();
         }
 
