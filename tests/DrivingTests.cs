@@ -318,6 +318,10 @@ public class DrivingTests : GameTest
 
         EngineHost.Touch(Body, deck);
         Step(10);
+        EngineHost.Part(Body, deck);
+        Step(10);
+        EngineHost.Touch(Body, deck);
+        Step(20);
         Assert.True(car.IsOnBoat);
         Assert.Equal(0f, boat.velocity.x);
         car.vehicleBody.velocity = new Vector2(5f, 0f);
@@ -326,7 +330,7 @@ public class DrivingTests : GameTest
         Assert.Equal(Drive.REVERSING, car.state);
         float speed = boat.velocity.x;
         Assert.True(speed > 4f);
-        Step();
+        Step(2);
         Assert.True(boat.velocity.x > speed);
 
         EngineHost.Touch(Trigger(pusher.groundDetector), ground);
@@ -386,7 +390,7 @@ public class DrivingTests : GameTest
 
         EngineHost.Touch(cage.GetComponent<Collider2D>(), ground, new Vector2(6f, 8f));
         Step();
-        Assert.InRange(cage.totalImpact, 10f, 11f);
+        Assert.Equal(12f, cage.totalImpact);
         Assert.NotEmpty(cage.GetComponents<Joint2D>());
         Step(10);
         Assert.Empty(cage.GetComponents<Joint2D>());
@@ -591,7 +595,7 @@ public class DrivingTests : GameTest
         VehicleRemovablePart bumper = Part<VehicleRemovablePart>(root, "Bumper", Car);
         VehicleRollcage cage = Part<VehicleRollcage>(root, "Roll cage", Car);
         bumper.controller = cage.controller = c;
-        cage.minImpactForce = 1f; cage.maxImpactForce = 20f; cage.durability = 15f;
+        cage.minImpactForce = 1f; cage.maxImpactForce = 20f; cage.stayImpactForce = 2f; cage.durability = 15f;
         foreach (Component part in new Component[] { bumper, cage })
         {
             part.gameObject.AddComponent<SpriteRenderer>();

@@ -32,7 +32,7 @@ public class BoatPusher : MonoBehaviour
         }
     }
 
-    private void Update()
+    private void FixedUpdate()
     {
         if (shouldPush && !groundDetector.isTouchingGround)
         {
@@ -51,6 +51,7 @@ public class BoatPusher : MonoBehaviour
                 isEntered = false;
                 GameStateManager.Instance.CurrentVehicleController.IsOnBoat = false;
                 shouldPush = false;
+                StopAllCoroutines();
             }
         }
     }

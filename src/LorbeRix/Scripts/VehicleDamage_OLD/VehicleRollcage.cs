@@ -62,7 +62,7 @@ public class VehicleRollcage : MonoBehaviour
         {
             if (collisionMask == (collisionMask | (1 << collision.gameObject.layer)))
             {
-                float impactForce = Mathf.Max(minImpactForce, 1);
+                float impactForce = stayImpactForce;
                 totalImpact += impactForce;
                 print("Rollcage hit STAY: impact force " + impactForce + " total impact " + totalImpact);
 
