@@ -15,13 +15,13 @@ public class PauseDialogue : MonoBehaviour
 
     public void OnShowDialogue()
     {
-        AudioController.instance.OnPause();
         AudioController.instance.PlayButtonClick();
 
         if (isAnimating)
         {
             return;
         }
+        AudioController.instance.OnPause();
         this.GetComponent<CanvasGroup>().blocksRaycasts = true;
         this.GetComponent<CanvasGroup>().interactable = true;
 

@@ -76,7 +76,7 @@ public class TerrainGenerationRule : MonoBehaviour, ICustomGenerator
             quick_terrain.block_size = Mathf.Clamp(Mathf.RoundToInt(Mathf.Abs(nextSegmentWidth - quick_terrain.block_size)), minBlockSize, blockSize);
             quick_terrain.segments = Mathf.RoundToInt(quick_terrain.block_size * blockResolution);
             nextSegmentWidth = 0f;
-            currentDistance += minBlockSize;
+            currentDistance += quick_terrain.block_size;
         }
         else
         {

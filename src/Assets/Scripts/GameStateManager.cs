@@ -68,7 +68,6 @@ public class GameStateManager : MonoBehaviour, TransitionEffect.TransitionListen
     }
     public void OnShowGemShop()
     {
-        AudioController.instance.PlaySceneTransition();
         shouldShowGemShop = true;
         OnShowMainMenu();
     }

@@ -20,6 +20,7 @@ public class TooltipHint : MonoBehaviour {
             coroutine = StartCoroutine(HideDelay());
         }
         else {
+            if(coroutine != null) StopCoroutine(coroutine);
             animator.enabled = true;
             animator.Play("Show");
             coroutine = StartCoroutine(HideDelay());

@@ -191,7 +191,6 @@ public class GameoverController : MonoBehaviour, AdManager.RewardedVideoCallback
 
         if (!CommercialBreak.skipInterstitialAdOnExit)
         {
-            AudioController.instance.PlayButtonClick();
             print("Should show interstitial when exiting.");
             if (commercialBreak.Show())
             {               

@@ -4,10 +4,12 @@ public class GroundDetector : MonoBehaviour
 {
     public LayerMask anyGroundSurface;
     public bool isGrounded;
+    public int enteredCount;
     void OnTriggerEnter2D(Collider2D col)
     {
         if (anyGroundSurface.IsLayerInLayerMask(col.gameObject.layer))
         {
+            enteredCount++;
             isGrounded = true; 
         }
     }
@@ -15,7 +17,8 @@ public class GroundDetector : MonoBehaviour
     {
         if (anyGroundSurface.IsLayerInLayerMask(col.gameObject.layer))
         {
-            isGrounded = false;
+            enteredCount--;
+            isGrounded = enteredCount > 0;
         } 
     }
 }

@@ -639,7 +639,7 @@ public class VehicleController : MonoBehaviour
     {
         if (airDetector.isOneWheelGrounded && !airDetector.isAiring && !airDetector.isVehicleBodyTouchingGround)
         {
-            vehicleBody.AddTorque(oneWheelGroundedRotationForce, ForceMode2D.Force);
+            vehicleBody.AddTorque(-oneWheelGroundedRotationForce, ForceMode2D.Force);
         }
 
         if (!airDetector.isPartiallyAiring && !airDetector.isAiring && !airDetector.isVehicleBodyTouchingGround)

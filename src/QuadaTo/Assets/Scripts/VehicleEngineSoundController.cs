@@ -145,6 +145,7 @@ public class VehicleEngineSoundController : MonoBehaviour
 
     public void StopEngine()
     {
+        StopAllCoroutines();
         StartCoroutine(EndVolume());
     }
 
@@ -159,7 +160,7 @@ public class VehicleEngineSoundController : MonoBehaviour
         while (accum < duration)
         {
             engineVolume = (accum / duration) * targetVolume;
-            yield return new WaitForFixedUpdate();
+            yield return null;
             accum += Time.unscaledDeltaTime;
         }
 
@@ -180,5 +181,7 @@ public class VehicleEngineSoundController : MonoBehaviour
             yield return new WaitForSecondsRealtime(1.0f/60.0f);
             accum += 1.0f / 60.0f;
         }
+
+        engineVolume = 0;
     }
 }

@@ -13,6 +13,7 @@ public abstract class Display<TDisplayData> : MonoBehaviour
     [SerializeField] private UnityEvent _onOpen;
     [SerializeField] private AudioClip _onCloseSound;
     [SerializeField] private UnityEvent _onClose;
+    private Coroutine _hideDialogueAnimation;
 
     #region Display
 
@@ -20,6 +21,10 @@ public abstract class Display<TDisplayData> : MonoBehaviour
 
     public virtual void Open()
     {
+        if (_hideDialogueAnimation != null)
+        {
+            StopCoroutine(_hideDialogueAnimation);
+        }
         this.ActivateGameObject();
         animator.Play("Show");
 
@@ -39,7 +44,7 @@ public abstract class Display<TDisplayData> : MonoBehaviour
             AudioController.instance.PlaySound(_onCloseSound);
         }
 
-        StartCoroutine(HideDialogueAnimation());
+        _hideDialogueAnimation = StartCoroutine(HideDialogueAnimation());
         _onClose.Invoke();
     }
 

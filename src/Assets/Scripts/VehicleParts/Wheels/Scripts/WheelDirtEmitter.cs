@@ -32,7 +32,7 @@ public class WheelDirtEmitter : MonoBehaviour {
                     if (Mathf.Abs(col.relativeVelocity.x) > slipThreshold) {
                         hasSlipped = true;
                     }
-                    else if (controller.vehicleBody.velocity.x > 5) {
+                    else if (Mathf.Abs(controller.vehicleBody.velocity.x) > 5) {
                         hasSlipped = true;
                     }
 

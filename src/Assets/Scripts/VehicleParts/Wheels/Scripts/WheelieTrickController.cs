@@ -60,6 +60,7 @@ public class WheelieTrickController : MonoBehaviour {
             }
 
             accum = 0;
+            coinAccum = 0;
         }
 
     }
