@@ -93,8 +93,13 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
 
+        // Unity keeps a child's place among its siblings when its parent does not change.
         public void SetParent(Transform newParent)
         {
+            if (newParent == _parent)
+            {
+                return;
+            }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             bool wasActive = gameObject.activeInHierarchy;
@@ -103,6 +108,12 @@ namespace UnityEngine
             position = worldPosition;
             rotation = worldRotation;
             World.Reparented(gameObject, wasInScene, wasActive);
+        }
+
+        public void SetAsLastSibling()
+        {
+            _parent?._children.Remove(this);
+            _parent?._children.Add(this);
         }
 
         internal void SetParentRaw(Transform newParent)
