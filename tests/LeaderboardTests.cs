@@ -18,6 +18,7 @@ public class LeaderboardTests : GameTest, IDisposable
     const string Me = "me";
     static readonly Sprite Gold = new Sprite(), Highlight = new Sprite();
     readonly List<string> asked = new List<string>();
+    int refusals;
 
     public LeaderboardTests()
     {
@@ -90,15 +91,19 @@ public class LeaderboardTests : GameTest, IDisposable
         Ui(Add<CoinCounter>("Wallet"));
         Ui(Add<TicketCounter>("Tickets"));
         Serve(10);
-        int restores = 0;
-        GameSparksServer.OnLogEvent("GetPlayerGameData", _ => GSData.From(new { Data = new { Details = new { coins = 250 + restores++, gems = 12, tickets = 3, Tundra = true } } }));
+        int restores = 0, verified = 0;
+        GameSparksServer.OnLogEvent("GetPlayerGameData", _ => restores++ == 0 ? throw new GameSparksServer.ServerError("{\"data\":\"busy\"}") : GSData.From(new { Data = new { Details = new { coins = 248 + restores, gems = 12, tickets = 3, Tundra = true } } }));
         GameSparksConnectionVerificationDisplay screen = Connecting();
+        ((UnityEvent)EngineHost.Get(screen, "_onConnectionSuccessVerified")).AddListener(() => verified++);
         auth._OnAuthenticationSuccess.AddListener(screen.OnAuthenticated);
 
         EngineHost.Step(3, 1f);
+        Assert.Equal(1, verified);
+        Assert.Equal(10000, prefs.GetCoins());
+        screen.OnAuthenticated();
         screen.OnAuthenticated();
 
-        Assert.Equal(1, restores);
+        Assert.Equal(2, restores);
         Assert.Equal(new[] { 250, 12, 3 }, new[] { prefs.GetCoins(), prefs.GetGems(), prefs.GetTickets() });
         Assert.Equal(new[] { 250, 12, 3 }, new[] { CoinCounter.instance.coins, CoinCounter.instance.gems, TicketCounter.instance.tickets });
         Assert.Equal(new[] { "250", "12", "3" }, new[] { "_coinText", "_gemText", "_ticketText" }.Select(f => ((TMP_Text)EngineHost.Get(screen, f)).text));
@@ -115,6 +120,9 @@ public class LeaderboardTests : GameTest, IDisposable
         stats.OnOpenRankLeaderboardClick();
         Assert.False(stats.gameObject.activeSelf, "not signed in: offline");
         SignIn();
+        refusals = 1;
+        stats.OnOpenRankLeaderboardClick();
+        Assert.Empty(Listed(global));
 
         stats.OnOpenRankLeaderboardClick();
 
@@ -135,6 +143,9 @@ public class LeaderboardTests : GameTest, IDisposable
         SignIn();
         GamePreferences.Instance.SetIsLevelPlayed("Italy");
         GamePreferences.Instance.LeaderboardPosition = 25;
+        refusals = 1;
+        stats.OnOpenLevelLeaderboardClick("Italy", true);
+        Assert.Empty(Listed(global));
 
         stats.OnOpenLevelLeaderboardClick("Italy", true);
 
@@ -190,6 +201,10 @@ public class LeaderboardTests : GameTest, IDisposable
         Transform mine = Content(global).GetChild(10);
         Assert.Equal(new[] { "55.", "10m" }, new[] { "leaderboardPositionTextField", "scoreTextField" }.Select(w => Text(mine, w)));
         Assert.Equal(kind == Kind.Rank ? "RankLeaderboard" : "Quad", Text(mine, kind == Kind.Rank ? "rankNameTextField" : "vehicleNameTextField"));
+
+        Scroll(global, 1f);
+
+        Assert.Equal(Names(20).Append("Me"), Listed(global));
     }
 
     // Each list has loaded a second page (the board holds 15 players); odd ranks play from GB, every third is VIP.
@@ -298,6 +313,14 @@ public class LeaderboardTests : GameTest, IDisposable
 
         Assert.Equal("0m", card._LevelBestScoreTextField.text);
         Assert.True(card._LeaderboardInfoContainer.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AFinnishDeviceNamesFinlandAsThePlayersCountry()
+    {
+        Application.systemLanguage = SystemLanguage.Finnish;
+
+        Assert.Equal("fi", Add<CountryLanguageResolver>("Country").Resolve());
     }
 
     static void SignIn()
@@ -436,7 +459,7 @@ public class LeaderboardTests : GameTest, IDisposable
                 rank = i, userId = id(i), userName = "P" + i, country = i % 2 == 1 ? "GB" : "DE", IsVip = i % 3 == 0 ? "true" : "false", Score = 10000 - i, VehicleName = "Police Car"
             })));
         });
-        GameSparksServer.OnLogEvent("GetPlayersRanks", r => GSData.From(new
+        GameSparksServer.OnLogEvent("GetPlayersRanks", r => refusals-- > 0 ? throw new GameSparksServer.ServerError("{\"ranks\":\"busy\"}") : GSData.From(new
         {
             Ranks = Ranks((long)r.Attributes["Offset"], (long)r.Attributes["EntryCount"], players).ToDictionary(id, i => new { RankName = "Rank" + i, RankIconKey = "gold" })
         }));
@@ -480,6 +503,7 @@ public class LeaderboardTests : GameTest, IDisposable
         GameSparksAuthenticationController.Authenticated = false;
         DemoLevelManager.DemoRanThisSession = false;
         EventSystem.current = null;
+        Application.systemLanguage = SystemLanguage.English;
         StatsDisplay.SortByVIP = false;
         LeaderboardWindowDisplay.CurrentActiveLeaderboard = Tab.Global;
         typeof(GameSparksConnectionVerificationDisplay).GetField("HasRunOnce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);

@@ -77,6 +77,7 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
             _leaderboardsContainerDisplay.RequestData(-1, LeaderboardsContainerDisplay.ScrollDirection.Down, _leaderboardType, StatsDisplay.DisplayedLeaderboardLevelKeyName_, Offset, this, false, StatsDisplay.SortByVIP);
         }
 
+        _scrollRect.onValueChanged.RemoveListener(Scroller);
         _scrollRect.onValueChanged.AddListener(Scroller);
         CurrentActiveLeaderboard = _leaderboardType;
     }
@@ -118,6 +119,7 @@ public partial class LeaderboardWindowDisplay : Display<LeaderboardWindowDisplay
             if (response.HasErrors)
             {
                 Debug.LogError(response.Errors.JSON);
+                return;
             }
 
             Debug.LogError(response.BaseData.GetGSData(keySwitch[0]).JSON);

@@ -70,7 +70,7 @@ public class LeaderboardsContainerDisplay : Display<LeaderboardsContainerDisplay
 
         foreach (Transform row in rowsBelow)
         {
-            row.SetParent(content);
+            row.SetAsLastSibling();
         }
 
         if (playerRow != null && LeaderboardWindowDisplay.HasToCenter)

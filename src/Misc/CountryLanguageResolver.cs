@@ -27,7 +27,7 @@ public class CountryLanguageResolver : MonoBehaviour {
             case SystemLanguage.Estonian:
                 return "ee";
             case SystemLanguage.Finnish:
-                return "fl";
+                return "fi";
             case SystemLanguage.French:
                 return "fr";
             case SystemLanguage.German:

@@ -129,13 +129,13 @@ public class StatsDisplay : Display<StatsDisplay.StatsDisplayData>
             {
                 case LeaderboardsContainerDisplay.LeaderboardDisplayType.Level:
                     _highscoreTextField.text = PlayerLeaderboardData_.LevelLeaderboardData_.Score.ToCurrencyString() + LocalizationService.Instance.GetTextByKey("unit_meters");
-                    _drivingExperienceTextField.text = PlayerLeaderboardData_.LevelLeaderboardData_.Score.ToCurrencyString() + LocalizationService.Instance.GetTextByKey("unit_meters");
+                    _drivingExperienceTextField.text = GamePreferences.Instance.GetDrivingExperienceForLevel(displayData.LevelKeyName_).ToCurrencyString() + LocalizationService.Instance.GetTextByKey("unit_meters");
                     _titleTextField.text = displayData.LevelKeyName_;
                     _backgroundImageField.sprite = DataController.Instance.LoadLevelBackground(displayData.LevelKeyName_);
                     break;
                 case LeaderboardsContainerDisplay.LeaderboardDisplayType.Rank:
                     _highscoreTextField.text = PlayerLeaderboardData_.RankLeaderboardData_.Score.ToCurrencyString() + LocalizationService.Instance.GetTextByKey("unit_meters");
-                    _drivingExperienceTextField.text = PlayerLeaderboardData_.RankLeaderboardData_.Score.ToCurrencyString() + LocalizationService.Instance.GetTextByKey("unit_meters");
+                    _drivingExperienceTextField.text = GamePreferences.Instance.GetTotalDistance().ToCurrencyString() + LocalizationService.Instance.GetTextByKey("unit_meters");
                     break;
             }
         }

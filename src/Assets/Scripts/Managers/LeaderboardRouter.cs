@@ -52,6 +52,8 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
                         if (resp.HasErrors)
                         {
                             Debug.LogError(resp.Errors.JSON);
+                            _isLoadingData = false;
+                            return;
                         }
                         new LeaderboardDataRequest().SetEntryCount(leaderboardsContainerDisplay.LeaderboardWindowDisplay.OffsetAmount)
                            .SetLeaderboardShortCode(leaderboardName)
@@ -145,6 +147,8 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
                         if (resp.HasErrors)
                         {
                             Debug.LogError(resp.Errors.JSON);
+                            _isLoadingData = false;
+                            return;
                         }
                         new LeaderboardDataRequest().SetEntryCount(leaderboardsContainerDisplay.LeaderboardWindowDisplay.OffsetAmount)
                            .SetLeaderboardShortCode("RankLeaderboard")

@@ -119,8 +119,7 @@ public partial class GameSparksConnectionVerificationDisplay : DisplaySingleton<
                 {
                     Debug.LogError(response.Errors.JSON);
                 }
-
-                if (response.ScriptData.GetGSData("Data") != null)
+                else if (response.ScriptData.GetGSData("Data") != null)
                 {
                     if (DemoLevelManager.DemoRanThisSession)
                     {
@@ -174,7 +173,7 @@ public partial class GameSparksConnectionVerificationDisplay : DisplaySingleton<
                     Debug.LogError("No data");
                 }
 
-                HasRunOnce = true;
+                HasRunOnce = !response.HasErrors;
 
                 _onConnectionSuccessVerified.Invoke();
 
