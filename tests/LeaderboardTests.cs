@@ -92,7 +92,7 @@ public class LeaderboardTests : GameTest, IDisposable
         Ui(Add<TicketCounter>("Tickets"));
         Serve(10);
         int restores = 0, verified = 0;
-        GameSparksServer.OnLogEvent("GetPlayerGameData", _ => restores++ == 0 ? throw new GameSparksServer.ServerError("{\"data\":\"busy\"}") : GSData.From(new { Data = new { Details = new { coins = 248 + restores, gems = 12, tickets = 3, Tundra = true } } }));
+        GameSparksServer.OnLogEvent("GetPlayerGameData", _ => restores++ == 0 ? throw new GameSparksServer.ServerError("{\"data\":\"busy\"}") : GSData.From(new { Data = new { Details = new { coins = 250, gems = 12, tickets = 3, Tundra = true } } }));
         GameSparksConnectionVerificationDisplay screen = Connecting();
         ((UnityEvent)EngineHost.Get(screen, "_onConnectionSuccessVerified")).AddListener(() => verified++);
         auth._OnAuthenticationSuccess.AddListener(screen.OnAuthenticated);
