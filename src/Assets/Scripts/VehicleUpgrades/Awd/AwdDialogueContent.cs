@@ -35,8 +35,8 @@ public class AwdDialogueContent : MonoBehaviour, MissingCoinsDialogue.MissingCoi
         VehicleUpgradeManager selectedVehicleUpgradeManager = VehicleManager.instance.GetSelectedVehicleUpgradeManager();
         int awdUpgradeLevel = selectedVehicleUpgradeManager.awdUpgradeLevel;
         cost = selectedVehicleUpgradeManager.GetUpgradePrice(selectedVehicleUpgradeManager.awdUpgradeLevel);
-        float num = Mathf.RoundToInt(selectedVehicleUpgradeManager.awdUpgrades[selectedVehicleUpgradeManager.awdUpgradeLevel].balance * 1000f);
-        float num2 = Mathf.RoundToInt((selectedVehicleUpgradeManager.awdUpgrades[(selectedVehicleUpgradeManager.awdUpgradeLevel == 25) ? 25 : (selectedVehicleUpgradeManager.awdUpgradeLevel + 1)].balance - selectedVehicleUpgradeManager.awdUpgrades[selectedVehicleUpgradeManager.awdUpgradeLevel].balance) * 1000f);
+        float balance = Mathf.RoundToInt(selectedVehicleUpgradeManager.awdUpgrades[selectedVehicleUpgradeManager.awdUpgradeLevel].balance * 1000f);
+        float balanceIncrease = Mathf.RoundToInt((selectedVehicleUpgradeManager.awdUpgrades[(selectedVehicleUpgradeManager.awdUpgradeLevel == 25) ? 25 : (selectedVehicleUpgradeManager.awdUpgradeLevel + 1)].balance - selectedVehicleUpgradeManager.awdUpgrades[selectedVehicleUpgradeManager.awdUpgradeLevel].balance) * 1000f);
         if (awdUpgradeLevel == 25)
         {
             imageNormal.SetActive(false);
@@ -50,11 +50,11 @@ public class AwdDialogueContent : MonoBehaviour, MissingCoinsDialogue.MissingCoi
             imageMax.SetActive(false);
             balanceIncreaseText.gameObject.SetActive(true);
             levelText.text = awdUpgradeLevel + " / 25";
-            balanceIncreaseText.text = "+" + num2;
+            balanceIncreaseText.text = "+" + balanceIncrease;
             costText.text = cost.FormatToString();
             upgradeButton.SetActive(true);
         }
-        balanceText.text = num.ToString();
+        balanceText.text = balance.ToString();
         if (!CoinCounter.instance.CanPurchaseWithCoins(cost))
         {
             costText.color = VariableReferences.redTextColor;
