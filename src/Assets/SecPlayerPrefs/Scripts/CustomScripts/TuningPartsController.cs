@@ -176,14 +176,14 @@ public class TuningPartsController : MonoBehaviour
         for (int i = 0; i < names.Length; i++)
         {
             int level = SecurePlayerPrefs.GetInt(string.Format("{0}:{1}:level", vehicleName, names[i]));
-            int pieses = SecurePlayerPrefs.GetInt(string.Format("{0}:{1}:pieces", vehicleName, names[i]));
+            int pieces = SecurePlayerPrefs.GetInt(string.Format("{0}:{1}:pieces", vehicleName, names[i]));
 
             if (vehicleName == VehicleUpgradeManager.Vehicle.Yugo.ToString() && level == 0)
             {
                 level = 1;
             }
 
-            result.Add(CreatePart((TuningPartType)i, level, pieses));
+            result.Add(CreatePart((TuningPartType)i, level, pieces));
         }
 
         return result;
@@ -192,7 +192,7 @@ public class TuningPartsController : MonoBehaviour
     /// <summary>
     /// Creates TuningPart instance with values initialiezd from settings
     /// </summary>
-    public TuningPart CreatePart(TuningPartType type, int level, int pieses)
+    public TuningPart CreatePart(TuningPartType type, int level, int pieces)
     {
         TuningPart result = new TuningPart();
 
@@ -200,7 +200,7 @@ public class TuningPartsController : MonoBehaviour
         var source = TuningPartSettings.First(x => x.Type == type).Settings;
         result.MaxLevel = source.Count;
         result.Level = level;
-        result.Pieces = pieses;
+        result.Pieces = pieces;
 
         result.Values = new List<TuningPartValue>();
         if (level > 0)
@@ -223,11 +223,11 @@ public class TuningPartsController : MonoBehaviour
     /// </summary>
     private void Update ()
     {
-        var pl = GameObject.FindGameObjectWithTag("Vehicle");
-        if (pl == null)
+        var vehicleObject = GameObject.FindGameObjectWithTag("Vehicle");
+        if (vehicleObject == null)
             return;
 
-        VehicleController controller = pl.GetComponent<VehicleController>();
+        VehicleController controller = vehicleObject.GetComponent<VehicleController>();
         if (controller != null)
         {
             if (hasGameStarted)
@@ -327,10 +327,10 @@ public class TuningPartsController : MonoBehaviour
         }
     }
 
-    private void FumeBoost(bool lowFuelSate)
+    private void FumeBoost(bool lowFuelState)
     {
         print("FUME BOOST!!!!!!!!");
-        var v = GameObject.FindGameObjectWithTag("Vehicle").GetComponent<VehicleController>();
+        var vehicleController = GameObject.FindGameObjectWithTag("Vehicle").GetComponent<VehicleController>();
 
         if (!EquipedTunningParts[vehicle].Contains(TuningPartType.FumeBoost))
         {
@@ -340,17 +340,17 @@ public class TuningPartsController : MonoBehaviour
 
         var part = AvailableTunningParts[vehicle].First(x => x.Type == TuningPartType.FumeBoost);
 
-        if (lowFuelSate)
+        if (lowFuelState)
         {
-            v.bonusBoost *= part.Values.First(x => x.Type == TuningPartValueType.Boost).Value;
+            vehicleController.bonusBoost *= part.Values.First(x => x.Type == TuningPartValueType.Boost).Value;
 
-            print("boost: " + v.bonusBoost);
+            print("boost: " + vehicleController.bonusBoost);
         }
         else
         {
-            v.bonusBoost /= part.Values.First(x => x.Type == TuningPartValueType.Boost).Value;
+            vehicleController.bonusBoost /= part.Values.First(x => x.Type == TuningPartValueType.Boost).Value;
 
-            print("boost: " + v.bonusBoost);
+            print("boost: " + vehicleController.bonusBoost);
         }
     }
 

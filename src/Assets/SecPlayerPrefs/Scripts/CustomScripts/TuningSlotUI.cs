@@ -52,10 +52,10 @@ public class TuningSlotUI : MonoBehaviour
             countText.text = string.Format("{0}/{1}", part.Pieces, next.Pieces);
             levelText.text = part.Level.ToString();
 
-            float p = next.Pieces > 0 ? (float)part.Pieces / next.Pieces : 0;
+            float progress = next.Pieces > 0 ? (float)part.Pieces / next.Pieces : 0;
 
-            progressBar.fillAmount = Mathf.Clamp01(p);
-            progressBarFilled.SetActive(p >= 1);
+            progressBar.fillAmount = Mathf.Clamp01(progress);
+            progressBarFilled.SetActive(progress >= 1);
         }
         else
         {
