@@ -32,8 +32,8 @@ public class HatSelector : MonoBehaviour, ItemListScrollView.ScrollEventReciever
     void PopulateItems() {
         Dictionary<PlayerCostumeSetting, bool> unlockedStates = new Dictionary<PlayerCostumeSetting, bool>();
 
-        foreach(PlayerCostumeSetting cos in PlayerCustomizations.Instance.costumes) {
-            unlockedStates.Add(cos, (GamePreferences.Instance.IsCostumePartUnlocked(cos,CostumeHat.costumePart) || cos._CostumeRarity.Equals(ItemRarity.DEFAULT)) && cos._Hat != null);
+        foreach(PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes) {
+            unlockedStates.Add(costume, (GamePreferences.Instance.IsCostumePartUnlocked(costume,CostumeHat.costumePart) || costume._CostumeRarity.Equals(ItemRarity.DEFAULT)) && costume._Hat != null);
         }
 
         var itemsInit = unlockedStates.OrderByDescending(item=>item.Value);
@@ -47,19 +47,19 @@ public class HatSelector : MonoBehaviour, ItemListScrollView.ScrollEventReciever
 
         var allItems = unlockedItems.Concat(lockedItems).ToDictionary(item => item.Key, item => item.Value);
         
-        List<CostumeHat> itemList = new List<CostumeHat>();
+        List<CostumeHat> hatsList = new List<CostumeHat>();
         
         int index = 0;
 
         for (int i = 0; i < allItems.Count(); i++) {
-            PlayerCostumeSetting cos = allItems.ElementAt(i).Key;
-            if ( cos._Hat != null ) {
-                itemList.Add(CreateItem(index + 1, cos));
+            PlayerCostumeSetting costume = allItems.ElementAt(i).Key;
+            if ( costume._Hat != null ) {
+                hatsList.Add(CreateItem(index + 1, costume));
                 index++;
             }
         }
 
-        hats = itemList.ToArray();
+        hats = hatsList.ToArray();
     }
 
     CostumeHat CreateItem(int index, PlayerCostumeSetting costume) {

@@ -56,8 +56,8 @@ public class WheelManager : MonoBehaviour {
         wheel.Initialize(this, wheelSetting, GetRarityBack(wheelSetting));
     }
 
-    private Sprite GetRarityBack(VehicleWheelSetting paint) {
-        switch (paint._Rarity) {
+    private Sprite GetRarityBack(VehicleWheelSetting wheelSetting) {
+        switch (wheelSetting._Rarity) {
             case ItemRarity.DEFAULT:
                 return defaultBack;
             case ItemRarity.COMMON:
