@@ -66,16 +66,16 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
                                    return;
                                }
 
-                               int _tempcount = 0;
+                               int entryCount = 0;
                                foreach (LeaderboardDataResponse._LeaderboardData data in response.Data)
                                {
-                                   _tempcount++;
+                                   entryCount++;
                                }
 
-                               bool[] isPlayerHighlighted_ = new bool[_tempcount];
-                               RectTransform[] highlightImageTransforms_ = new RectTransform[_tempcount];
-                               int[] _rank = new int[_tempcount];
-                               Component[] _components = new Component[_tempcount];
+                               bool[] isPlayerHighlighted_ = new bool[entryCount];
+                               RectTransform[] highlightImageTransforms_ = new RectTransform[entryCount];
+                               int[] _rank = new int[entryCount];
+                               Component[] _components = new Component[entryCount];
                                var count = 0;
 
 
@@ -161,7 +161,7 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
                                    return;
                                }
 
-                               int _tempcount = 0;
+                               int entryCount = 0;
                                foreach (LeaderboardDataResponse._LeaderboardData data in response.Data)
                                {
                                    if (StatsDisplay.SortByVIP && data.GetStringValue("IsVip") != "true")
@@ -171,22 +171,22 @@ public class LeaderboardRouter : MonoSingleton<LeaderboardRouter> {
 
                                    if (leaderboardType != LeaderboardWindowDisplay.LeaderboardType.Local)
                                    {
-                                       _tempcount++;
+                                       entryCount++;
                                    }
 
                                    if (leaderboardType == LeaderboardWindowDisplay.LeaderboardType.Local)
                                    {
                                        if (data.Country == GamePreferences.Instance.PlayerCountry)
                                        {
-                                           _tempcount++;
+                                           entryCount++;
                                        }
                                    }
                                }
 
-                               bool[] isPlayerHighlighted_ = new bool[_tempcount];
-                               RectTransform[] highlightImageTransforms_ = new RectTransform[_tempcount];
-                               int[] _rank = new int[_tempcount];
-                               Component[] _components = new Component[_tempcount];
+                               bool[] isPlayerHighlighted_ = new bool[entryCount];
+                               RectTransform[] highlightImageTransforms_ = new RectTransform[entryCount];
+                               int[] _rank = new int[entryCount];
+                               Component[] _components = new Component[entryCount];
 
                                int count = 0;
 
