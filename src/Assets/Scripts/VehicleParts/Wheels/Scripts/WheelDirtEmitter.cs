@@ -26,7 +26,6 @@ public class WheelDirtEmitter : MonoBehaviour {
         if (col.contacts.Length > 0) {
             //if it collides with ground layer, it emites the particles based in the condition of current velocity and slipping velocity
             if (col.contacts[0].rigidbody != null && col.contacts[0].rigidbody.gameObject.layer == LayerMask.NameToLayer("Ground")) {
-                ContactPoint2D contact = col.contacts[0];
                 //while driving or reversing, it emits dirts once the wheel has slipped or the vehicle is fast enough
                 if (controller.state == VehicleController.VehicleState.ACCELERATING || controller.state == VehicleController.VehicleState.REVERSING) {
                     if (Mathf.Abs(col.relativeVelocity.x) > slipThreshold) {
