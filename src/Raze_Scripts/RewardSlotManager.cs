@@ -43,7 +43,7 @@ public class RewardSlotManager : MonoBehaviour
         foreach (Chest.CustomizationReward customizationReward in chest.customizationsReward)
         {
             rarityMetaList.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, customizationReward.rarity, customizationReward.chance, customizationReward.displayChance));
-            MonoBehaviour.print((object) ("REWARD: Added a customization reward with rarity - " + (object) customizationReward.rarity));
+            MonoBehaviour.print("REWARD: Added a customization reward with rarity - " + customizationReward.rarity);
         }
         if (revealScreen.index == -1)
         {
@@ -54,65 +54,65 @@ public class RewardSlotManager : MonoBehaviour
                 bool flag2 = this.IsRarityAvailable(chest.customizationsReward[1].rarity);
                 bool flag3 = this.IsRarityAvailable(chest.customizationsReward[2].rarity);
                 float num = Random.value * 100f;
-                if ((double) num < (double) chest.customizationsReward[0].chance)
+                if (num < chest.customizationsReward[0].chance)
                 {
                     if (flag1)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID): Chose first customization " + (object) chest.customizationsReward[0].rarity + " with chance " + (object) num + " / " + (object) chest.customizationsReward[0].chance));
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + num + " / " + chest.customizationsReward[0].chance);
                     }
                     else if (flag2)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[1].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + num + "%");
                     }
                     else if (flag3)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[2].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + num + "%");
                     }
                     else
-                        MonoBehaviour.print((object) "REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
+                        MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
                 else if ((double) num < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance)
                 {
                     if (flag2)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID): Chose first customization " + (object) chest.customizationsReward[1].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + num + "%");
                     }
                     else if (flag1)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[0].rarity + " with chance " + (object) num + " / " + (object) chest.customizationsReward[0].chance));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + num + " / " + chest.customizationsReward[0].chance);
                     }
                     else if (flag3)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[2].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + num + "%");
                     }
                     else
-                        MonoBehaviour.print((object) "REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
+                        MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
                 else if ((double) num < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance + (double) chest.customizationsReward[2].chance)
                 {
                     if (flag3)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID): Chose first customization " + (object) chest.customizationsReward[2].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + num + "%");
                     }
                     else if (flag1)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[0].rarity + " with chance " + (object) num + " / " + (object) chest.customizationsReward[0].chance));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + num + " / " + chest.customizationsReward[0].chance);
                     }
                     else if (flag2)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[1].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + num + "%");
                     }
                     else
-                        MonoBehaviour.print((object) "REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
+                        MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
             }
         }
@@ -124,7 +124,7 @@ public class RewardSlotManager : MonoBehaviour
         else if (rarityMetaList.Count > 0)
         {
             int index = Random.Range(0, rarityMetaList.ToArray().Length);
-            MonoBehaviour.print((object) ("REWARD: Random number to pick a random rarity out of the options - " + (object) index + " our of capacity of " + (object) rarityMetaList.ToArray().Length));
+            MonoBehaviour.print("REWARD: Random number to pick a random rarity out of the options - " + index + " our of capacity of " + rarityMetaList.ToArray().Length);
             this.slots.Add(rarityMetaList[index]);
         }
         this.StartCoroutine(this.SetUpSlots());
@@ -136,44 +136,44 @@ public class RewardSlotManager : MonoBehaviour
         int num2 = 0;
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && (bool) ((Object) costume._Hat))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && costume._Hat)
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && (bool) ((Object) costume._Head))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && costume._Head)
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && ((bool) ((Object) costume._Torso) && (bool) ((Object) costume._Shoulder) && (bool) ((Object) costume._ForearmFront) && (bool) ((Object) costume._ForearmBack)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && (costume._Torso && costume._Shoulder && costume._ForearmFront && costume._ForearmBack))
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && ((bool) ((Object) costume._Bottom) && (bool) ((Object) costume._Thigh) && (bool) ((Object) costume._Shin) && (bool) ((Object) costume._Foot)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && (costume._Bottom && costume._Thigh && costume._Shin && costume._Foot))
                 ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && (bool) ((Object) costume._Prop))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && costume._Prop)
                 ++num1;
         }
-        MonoBehaviour.print((object) (num1.ToString() + " " + (object) rarity + " costume pieces are available to be unlocked"));
+        MonoBehaviour.print(num1.ToString() + " " + rarity + " costume pieces are available to be unlocked");
         int num3 = num2 + num1;
         int num4 = 0;
         foreach (VehiclePaintJobs vehiclePaintJob in VehicleCustomizations.instance.vehiclePaintJobs)
         {
             foreach (VehiclePaintJobSetting paintJob in vehiclePaintJob.paintJobs)
             {
-                string nonChangeableId = ((Component) vehiclePaintJob).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehiclePaintJob.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (paintJob._Rarity == rarity && !GamePreferences.Instance.IsVehiclePaintJobUnlocked(nonChangeableId, paintJob._UniqueID))
                     ++num4;
             }
         }
-        MonoBehaviour.print((object) (num4.ToString() + " " + (object) rarity + " wheel parts are available to be unlocked"));
+        MonoBehaviour.print(num4.ToString() + " " + rarity + " wheel parts are available to be unlocked");
         int num5 = num3 + num4;
         int num6 = 0;
         foreach (VehicleWheels vehicleWheel in VehicleCustomizations.instance.vehicleWheels)
         {
             foreach (VehicleWheelSetting wheel in vehicleWheel.wheels)
             {
-                string nonChangeableId = ((Component) vehicleWheel).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehicleWheel.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (wheel._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(nonChangeableId, wheel._UniqueID))
                     ++num6;
             }
         }
-        MonoBehaviour.print((object) (num6.ToString() + " " + (object) rarity + " paint jobs are available to be unlocked"));
+        MonoBehaviour.print(num6.ToString() + " " + rarity + " paint jobs are available to be unlocked");
         int num7 = num5 + num6;
-        MonoBehaviour.print((object) (num7.ToString() + " " + (object) rarity + " in total are available to be unlocked"));
+        MonoBehaviour.print(num7.ToString() + " " + rarity + " in total are available to be unlocked");
         return num7 > 0;
     }
 
@@ -185,7 +185,7 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -193,12 +193,12 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -206,17 +206,17 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[2], this.slot4);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -224,22 +224,22 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot1);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[2], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[3], this.slot4);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -247,27 +247,27 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot1);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[2], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[3], this.slot4);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[4], this.slot5);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -311,7 +311,7 @@ public class RewardSlotManager : MonoBehaviour
                 this.slot5.SaveCollectedReward();
             AudioController.instance.PlayPurchaseCoins();
             this.revealScreen.OnButtonPressed();
-            if ((Object) DemoLevelManager.Instance != (Object) null)
+            if (DemoLevelManager.Instance != null)
                 DemoLevelManager.Instance.StartCoroutine("GoToMenu");
             else
                 GamePreferences.Instance.SaveDataToCloud();
@@ -332,7 +332,7 @@ public class RewardSlotManager : MonoBehaviour
                 rewardSlot.RevealGemReward(this.chest);
                 break;
             case RewardSlotManager.SlotMeta.Type.CUSTOMIZATION:
-                MonoBehaviour.print((object) "REWARD: Initializing customization reward slot");
+                MonoBehaviour.print("REWARD: Initializing customization reward slot");
                 if (this.revealScreen.index == -1)
                 {
                     RewardCustomization.CustomizationRewardMeta reward = this.GetCustomizationReward(slotMeta);
@@ -340,11 +340,11 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         this.takenRewards.Add(reward);
                         rewardSlot.RevealCustomizationReward(this.chest, reward);
-                        MonoBehaviour.print((object) ("REWARD (PAID): Picked reward type " + (object) reward.rewardType));
+                        MonoBehaviour.print("REWARD (PAID): Picked reward type " + reward.rewardType);
                         break;
                     }
                     rewardSlot.ResetCustomizationReward();
-                    MonoBehaviour.print((object) "REWARD (PAID): There was no customization reward with rarity for this chest available");
+                    MonoBehaviour.print("REWARD (PAID): There was no customization reward with rarity for this chest available");
                     break;
                 }
                 else
@@ -382,22 +382,22 @@ public class RewardSlotManager : MonoBehaviour
                         
                         break;
                     }
-                    if ((double) num <= (double) slotMeta.chance / 100.0)
+                    if (num <= slotMeta.chance / 100.0)
                     {
                         RewardCustomization.CustomizationRewardMeta reward = this.GetCustomizationReward(slotMeta);
                         if (reward != null)
                         {
                             this.takenRewards.Add(reward);
                             rewardSlot.RevealCustomizationReward(this.chest, reward);
-                            MonoBehaviour.print((object) ("REWARD: Picked reward type " + (object) reward.rewardType + " with a chance of " + (object) num + " out of " + (object) slotMeta.chance));
+                            MonoBehaviour.print("REWARD: Picked reward type " + reward.rewardType + " with a chance of " + num + " out of " + slotMeta.chance);
                             break;
                         }
                         rewardSlot.ResetCustomizationReward();
-                        MonoBehaviour.print((object) "REWARD: There was no customization reward for this chest available");
+                        MonoBehaviour.print("REWARD: There was no customization reward for this chest available");
                         break;
                     }
                     rewardSlot.ResetCustomizationReward();
-                    MonoBehaviour.print((object) ("REWARD: random chance did not fall - " + (object) num + " > " + (object) slotMeta.chance));
+                    MonoBehaviour.print("REWARD: random chance did not fall - " + num + " > " + slotMeta.chance);
                     break;
                 }
         }
@@ -436,7 +436,7 @@ public class RewardSlotManager : MonoBehaviour
         if (rewardList.ToArray().Length > 0)
         {
             int index1 = Random.Range(0, rewardList.ToArray().Length);
-            MonoBehaviour.print((object)("REWARD: Randomly selecting a reward out of " + (object)(int)(uint)rewardList.ToArray().Length + " chose: " + (object)index1));
+            MonoBehaviour.print("REWARD: Randomly selecting a reward out of " + rewardList.ToArray().Length + " chose: " + index1);
             return rewardList[index1];
         }
 
@@ -447,14 +447,14 @@ public class RewardSlotManager : MonoBehaviour
         RewardSlotManager.SlotMeta slotMeta)
     {
         List<RewardCustomization.CustomizationRewardMeta> rewardList = this.GetPossibleCostumeRewards(slotMeta.rarity);
-        rewardList.AddRange((IEnumerable<RewardCustomization.CustomizationRewardMeta>) this.GetPossibleVehicleRewards(slotMeta.rarity));
+        rewardList.AddRange(this.GetPossibleVehicleRewards(slotMeta.rarity));
         if (rewardList.ToArray().Length > 0)
         {
             int index = Random.Range(0, rewardList.ToArray().Length);
-            MonoBehaviour.print((object) ("REWARD: Randomly selecting a reward out of " + (object) (int) (uint) rewardList.ToArray().Length + " chose: " + (object) index));
+            MonoBehaviour.print("REWARD: Randomly selecting a reward out of " + rewardList.ToArray().Length + " chose: " + index);
             return rewardList[index];
         }
-        return (RewardCustomization.CustomizationRewardMeta) null;
+        return null;
     }
 
     private List<RewardCustomization.CustomizationRewardMeta> GetPossibleCostumeRewards(
@@ -463,15 +463,15 @@ public class RewardSlotManager : MonoBehaviour
         List<RewardCustomization.CustomizationRewardMeta> rewardMetaList = new List<RewardCustomization.CustomizationRewardMeta>();
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && ((Object) costume._Hat != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && (costume._Hat != null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && ((Object) costume._Head != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && (costume._Head != null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && ((Object) costume._Torso != (Object) null && (Object) costume._Shoulder != (Object) null && ((Object) costume._ForearmFront != (Object) null && (Object) costume._ForearmBack != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && (costume._Torso != null && costume._Shoulder != null && (costume._ForearmFront != null && costume._ForearmBack != null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && ((Object) costume._Bottom != (Object) null && (Object) costume._Thigh != (Object) null && ((Object) costume._Shin != (Object) null && (Object) costume._Foot != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && (costume._Bottom != null && costume._Thigh != null && (costume._Shin != null && costume._Foot != null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && ((Object) costume._Prop != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && (costume._Prop != null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume));
         }
         return rewardMetaList;
@@ -485,7 +485,7 @@ public class RewardSlotManager : MonoBehaviour
         {
             foreach (VehiclePaintJobSetting paintJob in vehiclePaintJob.paintJobs)
             {
-                string nonChangeableId = ((Component) vehiclePaintJob).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehiclePaintJob.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (paintJob._Rarity == rarity && !GamePreferences.Instance.IsVehiclePaintJobUnlocked(nonChangeableId, paintJob._UniqueID) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PAINT_JOB, paintJob._UniqueID))
                     rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.PAINT_JOB, paintJob, nonChangeableId));
             }
@@ -494,7 +494,7 @@ public class RewardSlotManager : MonoBehaviour
         {
             foreach (VehicleWheelSetting wheel in vehicleWheel.wheels)
             {
-                string nonChangeableId = ((Component) vehicleWheel).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehicleWheel.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (wheel._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(nonChangeableId, wheel._UniqueID) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL, wheel._UniqueID))
                     rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL, wheel, nonChangeableId));
             }
