@@ -50,66 +50,66 @@ public class RewardSlotManager : MonoBehaviour
             this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.guaranteedReward, 1f, 1));
             for (int index = 0; index < 2; ++index)
             {
-                bool flag1 = this.IsRarityAvailable(chest.customizationsReward[0].rarity);
-                bool flag2 = this.IsRarityAvailable(chest.customizationsReward[1].rarity);
-                bool flag3 = this.IsRarityAvailable(chest.customizationsReward[2].rarity);
-                float num = Random.value * 100f;
-                if (num < chest.customizationsReward[0].chance)
+                bool firstRarityAvailable = this.IsRarityAvailable(chest.customizationsReward[0].rarity);
+                bool secondRarityAvailable = this.IsRarityAvailable(chest.customizationsReward[1].rarity);
+                bool thirdRarityAvailable = this.IsRarityAvailable(chest.customizationsReward[2].rarity);
+                float roll = Random.value * 100f;
+                if (roll < chest.customizationsReward[0].chance)
                 {
-                    if (flag1)
+                    if (firstRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + num + " / " + chest.customizationsReward[0].chance);
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + roll + " / " + chest.customizationsReward[0].chance);
                     }
-                    else if (flag2)
+                    else if (secondRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + num + "%");
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + roll + "%");
                     }
-                    else if (flag3)
+                    else if (thirdRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + num + "%");
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + roll + "%");
                     }
                     else
                         MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
-                else if ((double) num < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance)
+                else if ((double) roll < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance)
                 {
-                    if (flag2)
+                    if (secondRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + num + "%");
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + roll + "%");
                     }
-                    else if (flag1)
+                    else if (firstRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + num + " / " + chest.customizationsReward[0].chance);
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + roll + " / " + chest.customizationsReward[0].chance);
                     }
-                    else if (flag3)
+                    else if (thirdRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + num + "%");
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + roll + "%");
                     }
                     else
                         MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
-                else if ((double) num < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance + (double) chest.customizationsReward[2].chance)
+                else if ((double) roll < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance + (double) chest.customizationsReward[2].chance)
                 {
-                    if (flag3)
+                    if (thirdRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + num + "%");
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + roll + "%");
                     }
-                    else if (flag1)
+                    else if (firstRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + num + " / " + chest.customizationsReward[0].chance);
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + roll + " / " + chest.customizationsReward[0].chance);
                     }
-                    else if (flag2)
+                    else if (secondRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + num + "%");
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + roll + "%");
                     }
                     else
                         MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
@@ -349,14 +349,14 @@ public class RewardSlotManager : MonoBehaviour
                 }
                 else
                 {
-                    float num = Random.value;
+                    float roll = Random.value;
                     if (this.revealScreen.index == 99)
                     {
-                        RewardSlotManager.SlotMeta slotMeta1 = new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, ItemRarity.COMMON, 100f, 100);
+                        RewardSlotManager.SlotMeta demoSlotMeta = new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, ItemRarity.COMMON, 100f, 100);
 
                         if (_demoItemCounter == 0)
                         {
-                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(slotMeta1, 0);
+                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(demoSlotMeta, 0);
                             if (reward == null)
                             {
                                 rewardSlot.ResetCustomizationReward();
@@ -369,7 +369,7 @@ public class RewardSlotManager : MonoBehaviour
                         }
                         else
                         {
-                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(slotMeta1, 1);
+                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(demoSlotMeta, 1);
                             if (reward == null)
                             {
                                 rewardSlot.ResetCustomizationReward();
@@ -382,14 +382,14 @@ public class RewardSlotManager : MonoBehaviour
                         
                         break;
                     }
-                    if (num <= slotMeta.chance / 100.0)
+                    if (roll <= slotMeta.chance / 100.0)
                     {
                         RewardCustomization.CustomizationRewardMeta reward = this.GetCustomizationReward(slotMeta);
                         if (reward != null)
                         {
                             this.takenRewards.Add(reward);
                             rewardSlot.RevealCustomizationReward(this.chest, reward);
-                            MonoBehaviour.print("REWARD: Picked reward type " + reward.rewardType + " with a chance of " + num + " out of " + slotMeta.chance);
+                            MonoBehaviour.print("REWARD: Picked reward type " + reward.rewardType + " with a chance of " + roll + " out of " + slotMeta.chance);
                             break;
                         }
                         rewardSlot.ResetCustomizationReward();
@@ -397,13 +397,13 @@ public class RewardSlotManager : MonoBehaviour
                         break;
                     }
                     rewardSlot.ResetCustomizationReward();
-                    MonoBehaviour.print("REWARD: random chance did not fall - " + num + " > " + slotMeta.chance);
+                    MonoBehaviour.print("REWARD: random chance did not fall - " + roll + " > " + slotMeta.chance);
                     break;
                 }
         }
     }
 
-    private RewardCustomization.CustomizationRewardMeta GetDemoLevelItems(RewardSlotManager.SlotMeta slotMEta, int type)
+    private RewardCustomization.CustomizationRewardMeta GetDemoLevelItems(RewardSlotManager.SlotMeta slotMeta, int type)
     {
         List<RewardCustomization.CustomizationRewardMeta> rewardList = null;
 
@@ -411,11 +411,11 @@ public class RewardSlotManager : MonoBehaviour
 
         if (type == 1)
         {
-            rewardList = this.GetPossibleCostumeRewards(slotMEta.rarity);
+            rewardList = this.GetPossibleCostumeRewards(slotMeta.rarity);
         }
         else
         {
-            rewardList = this.GetPossibleVehicleRewards(slotMEta.rarity);
+            rewardList = this.GetPossibleVehicleRewards(slotMeta.rarity);
 
             foreach (var item in rewardList)
             {
@@ -428,16 +428,16 @@ public class RewardSlotManager : MonoBehaviour
 
             if (availableVehicleRewards.ToArray().Length > 0)
             {
-                int index1 = Random.Range(0, availableVehicleRewards.ToArray().Length);
-                return availableVehicleRewards[index1];
+                int index = Random.Range(0, availableVehicleRewards.ToArray().Length);
+                return availableVehicleRewards[index];
             }
         }
 
         if (rewardList.ToArray().Length > 0)
         {
-            int index1 = Random.Range(0, rewardList.ToArray().Length);
-            MonoBehaviour.print("REWARD: Randomly selecting a reward out of " + rewardList.ToArray().Length + " chose: " + index1);
-            return rewardList[index1];
+            int index = Random.Range(0, rewardList.ToArray().Length);
+            MonoBehaviour.print("REWARD: Randomly selecting a reward out of " + rewardList.ToArray().Length + " chose: " + index);
+            return rewardList[index];
         }
 
         return null;
