@@ -132,49 +132,49 @@ public class RewardSlotManager : MonoBehaviour
 
     public bool IsRarityAvailable(ItemRarity rarity)
     {
-        int num1 = 0;
-        int num2 = 0;
+        int costumeCount = 0;
+        int totalCount = 0;
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
             if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && costume._Hat)
-                ++num1;
+                ++costumeCount;
             if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && costume._Head)
-                ++num1;
+                ++costumeCount;
             if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && (costume._Torso && costume._Shoulder && costume._ForearmFront && costume._ForearmBack))
-                ++num1;
+                ++costumeCount;
             if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && (costume._Bottom && costume._Thigh && costume._Shin && costume._Foot))
-                ++num1;
+                ++costumeCount;
             if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && costume._Prop)
-                ++num1;
+                ++costumeCount;
         }
-        MonoBehaviour.print(num1.ToString() + " " + rarity + " costume pieces are available to be unlocked");
-        int num3 = num2 + num1;
-        int num4 = 0;
+        MonoBehaviour.print(costumeCount.ToString() + " " + rarity + " costume pieces are available to be unlocked");
+        totalCount += costumeCount;
+        int paintJobCount = 0;
         foreach (VehiclePaintJobs vehiclePaintJob in VehicleCustomizations.instance.vehiclePaintJobs)
         {
             foreach (VehiclePaintJobSetting paintJob in vehiclePaintJob.paintJobs)
             {
                 string nonChangeableId = vehiclePaintJob.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (paintJob._Rarity == rarity && !GamePreferences.Instance.IsVehiclePaintJobUnlocked(nonChangeableId, paintJob._UniqueID))
-                    ++num4;
+                    ++paintJobCount;
             }
         }
-        MonoBehaviour.print(num4.ToString() + " " + rarity + " wheel parts are available to be unlocked");
-        int num5 = num3 + num4;
-        int num6 = 0;
+        MonoBehaviour.print(paintJobCount.ToString() + " " + rarity + " wheel parts are available to be unlocked");
+        totalCount += paintJobCount;
+        int wheelCount = 0;
         foreach (VehicleWheels vehicleWheel in VehicleCustomizations.instance.vehicleWheels)
         {
             foreach (VehicleWheelSetting wheel in vehicleWheel.wheels)
             {
                 string nonChangeableId = vehicleWheel.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (wheel._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(nonChangeableId, wheel._UniqueID))
-                    ++num6;
+                    ++wheelCount;
             }
         }
-        MonoBehaviour.print(num6.ToString() + " " + rarity + " paint jobs are available to be unlocked");
-        int num7 = num5 + num6;
-        MonoBehaviour.print(num7.ToString() + " " + rarity + " in total are available to be unlocked");
-        return num7 > 0;
+        MonoBehaviour.print(wheelCount.ToString() + " " + rarity + " paint jobs are available to be unlocked");
+        totalCount += wheelCount;
+        MonoBehaviour.print(totalCount.ToString() + " " + rarity + " in total are available to be unlocked");
+        return totalCount > 0;
     }
 
     private IEnumerator SetUpSlots()
