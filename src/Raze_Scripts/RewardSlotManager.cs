@@ -43,76 +43,76 @@ public class RewardSlotManager : MonoBehaviour
         foreach (Chest.CustomizationReward customizationReward in chest.customizationsReward)
         {
             rarityMetaList.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, customizationReward.rarity, customizationReward.chance, customizationReward.displayChance));
-            MonoBehaviour.print((object) ("REWARD: Added a customization reward with rarity - " + (object) customizationReward.rarity));
+            MonoBehaviour.print("REWARD: Added a customization reward with rarity - " + customizationReward.rarity);
         }
         if (revealScreen.index == -1)
         {
             this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.guaranteedReward, 1f, 1));
             for (int index = 0; index < 2; ++index)
             {
-                bool flag1 = this.IsRarityAvailable(chest.customizationsReward[0].rarity);
-                bool flag2 = this.IsRarityAvailable(chest.customizationsReward[1].rarity);
-                bool flag3 = this.IsRarityAvailable(chest.customizationsReward[2].rarity);
-                float num = Random.value * 100f;
-                if ((double) num < (double) chest.customizationsReward[0].chance)
+                bool firstRarityAvailable = this.IsRarityAvailable(chest.customizationsReward[0].rarity);
+                bool secondRarityAvailable = this.IsRarityAvailable(chest.customizationsReward[1].rarity);
+                bool thirdRarityAvailable = this.IsRarityAvailable(chest.customizationsReward[2].rarity);
+                float roll = Random.value * 100f;
+                if (roll < chest.customizationsReward[0].chance)
                 {
-                    if (flag1)
+                    if (firstRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID): Chose first customization " + (object) chest.customizationsReward[0].rarity + " with chance " + (object) num + " / " + (object) chest.customizationsReward[0].chance));
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + roll + " / " + chest.customizationsReward[0].chance);
                     }
-                    else if (flag2)
+                    else if (secondRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[1].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + roll + "%");
                     }
-                    else if (flag3)
+                    else if (thirdRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[2].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + roll + "%");
                     }
                     else
-                        MonoBehaviour.print((object) "REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
+                        MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
-                else if ((double) num < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance)
+                else if ((double) roll < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance)
                 {
-                    if (flag2)
+                    if (secondRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID): Chose first customization " + (object) chest.customizationsReward[1].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + roll + "%");
                     }
-                    else if (flag1)
+                    else if (firstRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[0].rarity + " with chance " + (object) num + " / " + (object) chest.customizationsReward[0].chance));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + roll + " / " + chest.customizationsReward[0].chance);
                     }
-                    else if (flag3)
+                    else if (thirdRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[2].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + roll + "%");
                     }
                     else
-                        MonoBehaviour.print((object) "REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
+                        MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
-                else if ((double) num < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance + (double) chest.customizationsReward[2].chance)
+                else if ((double) roll < (double) chest.customizationsReward[0].chance + (double) chest.customizationsReward[1].chance + (double) chest.customizationsReward[2].chance)
                 {
-                    if (flag3)
+                    if (thirdRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[2].rarity, chest.customizationsReward[2].chance, chest.customizationsReward[2].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID): Chose first customization " + (object) chest.customizationsReward[2].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID): Chose first customization " + chest.customizationsReward[2].rarity + " with chance " + roll + "%");
                     }
-                    else if (flag1)
+                    else if (firstRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[0].rarity, chest.customizationsReward[0].chance, chest.customizationsReward[0].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[0].rarity + " with chance " + (object) num + " / " + (object) chest.customizationsReward[0].chance));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[0].rarity + " with chance " + roll + " / " + chest.customizationsReward[0].chance);
                     }
-                    else if (flag2)
+                    else if (secondRarityAvailable)
                     {
                         this.slots.Add(new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, chest.customizationsReward[1].rarity, chest.customizationsReward[1].chance, chest.customizationsReward[1].displayChance));
-                        MonoBehaviour.print((object) ("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + (object) chest.customizationsReward[1].rarity + " with chance " + (object) num + "%"));
+                        MonoBehaviour.print("REWARD (PAID) ANOTHER ATTEMPT: Chose first customization " + chest.customizationsReward[1].rarity + " with chance " + roll + "%");
                     }
                     else
-                        MonoBehaviour.print((object) "REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
+                        MonoBehaviour.print("REWARD (PAID): TRIED ALL OPTIONS NO RARITY AVAILABLE");
                 }
             }
         }
@@ -124,7 +124,7 @@ public class RewardSlotManager : MonoBehaviour
         else if (rarityMetaList.Count > 0)
         {
             int index = Random.Range(0, rarityMetaList.ToArray().Length);
-            MonoBehaviour.print((object) ("REWARD: Random number to pick a random rarity out of the options - " + (object) index + " our of capacity of " + (object) rarityMetaList.ToArray().Length));
+            MonoBehaviour.print("REWARD: Random number to pick a random rarity out of the options - " + index + " our of capacity of " + rarityMetaList.ToArray().Length);
             this.slots.Add(rarityMetaList[index]);
         }
         this.StartCoroutine(this.SetUpSlots());
@@ -132,49 +132,49 @@ public class RewardSlotManager : MonoBehaviour
 
     public bool IsRarityAvailable(ItemRarity rarity)
     {
-        int num1 = 0;
-        int num2 = 0;
+        int costumeCount = 0;
+        int totalCount = 0;
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && (bool) ((Object) costume._Hat))
-                ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && (bool) ((Object) costume._Head))
-                ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && ((bool) ((Object) costume._Torso) && (bool) ((Object) costume._Shoulder) && (bool) ((Object) costume._ForearmFront) && (bool) ((Object) costume._ForearmBack)))
-                ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && ((bool) ((Object) costume._Bottom) && (bool) ((Object) costume._Thigh) && (bool) ((Object) costume._Shin) && (bool) ((Object) costume._Foot)))
-                ++num1;
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && (bool) ((Object) costume._Prop))
-                ++num1;
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && costume._Hat)
+                ++costumeCount;
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && costume._Head)
+                ++costumeCount;
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && (costume._Torso && costume._Shoulder && costume._ForearmFront && costume._ForearmBack))
+                ++costumeCount;
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && (costume._Bottom && costume._Thigh && costume._Shin && costume._Foot))
+                ++costumeCount;
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && costume._Prop)
+                ++costumeCount;
         }
-        MonoBehaviour.print((object) (num1.ToString() + " " + (object) rarity + " costume pieces are available to be unlocked"));
-        int num3 = num2 + num1;
-        int num4 = 0;
+        MonoBehaviour.print(costumeCount.ToString() + " " + rarity + " costume pieces are available to be unlocked");
+        totalCount += costumeCount;
+        int paintJobCount = 0;
         foreach (VehiclePaintJobs vehiclePaintJob in VehicleCustomizations.instance.vehiclePaintJobs)
         {
             foreach (VehiclePaintJobSetting paintJob in vehiclePaintJob.paintJobs)
             {
-                string nonChangeableId = ((Component) vehiclePaintJob).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehiclePaintJob.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (paintJob._Rarity == rarity && !GamePreferences.Instance.IsVehiclePaintJobUnlocked(nonChangeableId, paintJob._UniqueID))
-                    ++num4;
+                    ++paintJobCount;
             }
         }
-        MonoBehaviour.print((object) (num4.ToString() + " " + (object) rarity + " wheel parts are available to be unlocked"));
-        int num5 = num3 + num4;
-        int num6 = 0;
+        MonoBehaviour.print(paintJobCount.ToString() + " " + rarity + " wheel parts are available to be unlocked");
+        totalCount += paintJobCount;
+        int wheelCount = 0;
         foreach (VehicleWheels vehicleWheel in VehicleCustomizations.instance.vehicleWheels)
         {
             foreach (VehicleWheelSetting wheel in vehicleWheel.wheels)
             {
-                string nonChangeableId = ((Component) vehicleWheel).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehicleWheel.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (wheel._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(nonChangeableId, wheel._UniqueID))
-                    ++num6;
+                    ++wheelCount;
             }
         }
-        MonoBehaviour.print((object) (num6.ToString() + " " + (object) rarity + " paint jobs are available to be unlocked"));
-        int num7 = num5 + num6;
-        MonoBehaviour.print((object) (num7.ToString() + " " + (object) rarity + " in total are available to be unlocked"));
-        return num7 > 0;
+        MonoBehaviour.print(wheelCount.ToString() + " " + rarity + " paint jobs are available to be unlocked");
+        totalCount += wheelCount;
+        MonoBehaviour.print(totalCount.ToString() + " " + rarity + " in total are available to be unlocked");
+        return totalCount > 0;
     }
 
     private IEnumerator SetUpSlots()
@@ -185,7 +185,7 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -193,12 +193,12 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -206,17 +206,17 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[2], this.slot4);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -224,22 +224,22 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot1);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[2], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[3], this.slot4);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -247,27 +247,27 @@ public class RewardSlotManager : MonoBehaviour
                 this.InitializeSlot(this.slots[0], this.slot1);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[1], this.slot2);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[2], this.slot3);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[3], this.slot4);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                 }
                 this.InitializeSlot(this.slots[4], this.slot5);
                 if (!this.hasRevealedAll)
                 {
-                    yield return (object) new WaitForSecondsRealtime(this.interval);
+                    yield return new WaitForSecondsRealtime(this.interval);
                     break;
                 }
                 break;
@@ -311,7 +311,7 @@ public class RewardSlotManager : MonoBehaviour
                 this.slot5.SaveCollectedReward();
             AudioController.instance.PlayPurchaseCoins();
             this.revealScreen.OnButtonPressed();
-            if ((Object) DemoLevelManager.Instance != (Object) null)
+            if (DemoLevelManager.Instance != null)
                 DemoLevelManager.Instance.StartCoroutine("GoToMenu");
             else
                 GamePreferences.Instance.SaveDataToCloud();
@@ -332,7 +332,7 @@ public class RewardSlotManager : MonoBehaviour
                 rewardSlot.RevealGemReward(this.chest);
                 break;
             case RewardSlotManager.SlotMeta.Type.CUSTOMIZATION:
-                MonoBehaviour.print((object) "REWARD: Initializing customization reward slot");
+                MonoBehaviour.print("REWARD: Initializing customization reward slot");
                 if (this.revealScreen.index == -1)
                 {
                     RewardCustomization.CustomizationRewardMeta reward = this.GetCustomizationReward(slotMeta);
@@ -340,23 +340,23 @@ public class RewardSlotManager : MonoBehaviour
                     {
                         this.takenRewards.Add(reward);
                         rewardSlot.RevealCustomizationReward(this.chest, reward);
-                        MonoBehaviour.print((object) ("REWARD (PAID): Picked reward type " + (object) reward.rewardType));
+                        MonoBehaviour.print("REWARD (PAID): Picked reward type " + reward.rewardType);
                         break;
                     }
                     rewardSlot.ResetCustomizationReward();
-                    MonoBehaviour.print((object) "REWARD (PAID): There was no customization reward with rarity for this chest available");
+                    MonoBehaviour.print("REWARD (PAID): There was no customization reward with rarity for this chest available");
                     break;
                 }
                 else
                 {
-                    float num = Random.value;
+                    float roll = Random.value;
                     if (this.revealScreen.index == 99)
                     {
-                        RewardSlotManager.SlotMeta slotMeta1 = new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, ItemRarity.COMMON, 100f, 100);
+                        RewardSlotManager.SlotMeta demoSlotMeta = new RewardSlotManager.SlotMeta(RewardSlotManager.SlotMeta.Type.CUSTOMIZATION, ItemRarity.COMMON, 100f, 100);
 
                         if (_demoItemCounter == 0)
                         {
-                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(slotMeta1, 0);
+                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(demoSlotMeta, 0);
                             if (reward == null)
                             {
                                 rewardSlot.ResetCustomizationReward();
@@ -369,7 +369,7 @@ public class RewardSlotManager : MonoBehaviour
                         }
                         else
                         {
-                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(slotMeta1, 1);
+                            RewardCustomization.CustomizationRewardMeta reward = GetDemoLevelItems(demoSlotMeta, 1);
                             if (reward == null)
                             {
                                 rewardSlot.ResetCustomizationReward();
@@ -382,28 +382,28 @@ public class RewardSlotManager : MonoBehaviour
                         
                         break;
                     }
-                    if ((double) num <= (double) slotMeta.chance / 100.0)
+                    if (roll <= slotMeta.chance / 100.0)
                     {
                         RewardCustomization.CustomizationRewardMeta reward = this.GetCustomizationReward(slotMeta);
                         if (reward != null)
                         {
                             this.takenRewards.Add(reward);
                             rewardSlot.RevealCustomizationReward(this.chest, reward);
-                            MonoBehaviour.print((object) ("REWARD: Picked reward type " + (object) reward.rewardType + " with a chance of " + (object) num + " out of " + (object) slotMeta.chance));
+                            MonoBehaviour.print("REWARD: Picked reward type " + reward.rewardType + " with a chance of " + roll + " out of " + slotMeta.chance);
                             break;
                         }
                         rewardSlot.ResetCustomizationReward();
-                        MonoBehaviour.print((object) "REWARD: There was no customization reward for this chest available");
+                        MonoBehaviour.print("REWARD: There was no customization reward for this chest available");
                         break;
                     }
                     rewardSlot.ResetCustomizationReward();
-                    MonoBehaviour.print((object) ("REWARD: random chance did not fall - " + (object) num + " > " + (object) slotMeta.chance));
+                    MonoBehaviour.print("REWARD: random chance did not fall - " + roll + " > " + slotMeta.chance);
                     break;
                 }
         }
     }
 
-    private RewardCustomization.CustomizationRewardMeta GetDemoLevelItems(RewardSlotManager.SlotMeta slotMEta, int type)
+    private RewardCustomization.CustomizationRewardMeta GetDemoLevelItems(RewardSlotManager.SlotMeta slotMeta, int type)
     {
         List<RewardCustomization.CustomizationRewardMeta> rewardList = null;
 
@@ -411,11 +411,11 @@ public class RewardSlotManager : MonoBehaviour
 
         if (type == 1)
         {
-            rewardList = this.GetPossibleCostumeRewards(slotMEta.rarity);
+            rewardList = this.GetPossibleCostumeRewards(slotMeta.rarity);
         }
         else
         {
-            rewardList = this.GetPossibleVehicleRewards(slotMEta.rarity);
+            rewardList = this.GetPossibleVehicleRewards(slotMeta.rarity);
 
             foreach (var item in rewardList)
             {
@@ -428,16 +428,16 @@ public class RewardSlotManager : MonoBehaviour
 
             if (availableVehicleRewards.ToArray().Length > 0)
             {
-                int index1 = Random.Range(0, availableVehicleRewards.ToArray().Length);
-                return availableVehicleRewards[index1];
+                int index = Random.Range(0, availableVehicleRewards.ToArray().Length);
+                return availableVehicleRewards[index];
             }
         }
 
         if (rewardList.ToArray().Length > 0)
         {
-            int index1 = Random.Range(0, rewardList.ToArray().Length);
-            MonoBehaviour.print((object)("REWARD: Randomly selecting a reward out of " + (object)(int)(uint)rewardList.ToArray().Length + " chose: " + (object)index1));
-            return rewardList[index1];
+            int index = Random.Range(0, rewardList.ToArray().Length);
+            MonoBehaviour.print("REWARD: Randomly selecting a reward out of " + rewardList.ToArray().Length + " chose: " + index);
+            return rewardList[index];
         }
 
         return null;
@@ -447,14 +447,14 @@ public class RewardSlotManager : MonoBehaviour
         RewardSlotManager.SlotMeta slotMeta)
     {
         List<RewardCustomization.CustomizationRewardMeta> rewardList = this.GetPossibleCostumeRewards(slotMeta.rarity);
-        rewardList.AddRange((IEnumerable<RewardCustomization.CustomizationRewardMeta>) this.GetPossibleVehicleRewards(slotMeta.rarity));
+        rewardList.AddRange(this.GetPossibleVehicleRewards(slotMeta.rarity));
         if (rewardList.ToArray().Length > 0)
         {
             int index = Random.Range(0, rewardList.ToArray().Length);
-            MonoBehaviour.print((object) ("REWARD: Randomly selecting a reward out of " + (object) (int) (uint) rewardList.ToArray().Length + " chose: " + (object) index));
+            MonoBehaviour.print("REWARD: Randomly selecting a reward out of " + rewardList.ToArray().Length + " chose: " + index);
             return rewardList[index];
         }
-        return (RewardCustomization.CustomizationRewardMeta) null;
+        return null;
     }
 
     private List<RewardCustomization.CustomizationRewardMeta> GetPossibleCostumeRewards(
@@ -463,15 +463,15 @@ public class RewardSlotManager : MonoBehaviour
         List<RewardCustomization.CustomizationRewardMeta> rewardMetaList = new List<RewardCustomization.CustomizationRewardMeta>();
         foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && ((Object) costume._Hat != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHat.costumePart) && (costume._Hat != null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.HAT, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && ((Object) costume._Head != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeHead.costumePart) && (costume._Head != null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.HEAD, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && ((Object) costume._Torso != (Object) null && (Object) costume._Shoulder != (Object) null && ((Object) costume._ForearmFront != (Object) null && (Object) costume._ForearmBack != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeTop.costumePart) && (costume._Torso != null && costume._Shoulder != null && (costume._ForearmFront != null && costume._ForearmBack != null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.TOP, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && ((Object) costume._Bottom != (Object) null && (Object) costume._Thigh != (Object) null && ((Object) costume._Shin != (Object) null && (Object) costume._Foot != (Object) null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeBottom.costumePart) && (costume._Bottom != null && costume._Thigh != null && (costume._Shin != null && costume._Foot != null) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.BOTTOM, costume));
-            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && ((Object) costume._Prop != (Object) null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume._CostumeTag)))
+            if (costume._CostumeRarity == rarity && !GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) && (costume._Prop != null && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume._CostumeTag)))
                 rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.PROP, costume));
         }
         return rewardMetaList;
@@ -485,7 +485,7 @@ public class RewardSlotManager : MonoBehaviour
         {
             foreach (VehiclePaintJobSetting paintJob in vehiclePaintJob.paintJobs)
             {
-                string nonChangeableId = ((Component) vehiclePaintJob).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehiclePaintJob.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (paintJob._Rarity == rarity && !GamePreferences.Instance.IsVehiclePaintJobUnlocked(nonChangeableId, paintJob._UniqueID) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.PAINT_JOB, paintJob._UniqueID))
                     rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.PAINT_JOB, paintJob, nonChangeableId));
             }
@@ -494,7 +494,7 @@ public class RewardSlotManager : MonoBehaviour
         {
             foreach (VehicleWheelSetting wheel in vehicleWheel.wheels)
             {
-                string nonChangeableId = ((Component) vehicleWheel).GetComponent<VehicleUpgradeManager>().nonChangeableID;
+                string nonChangeableId = vehicleWheel.GetComponent<VehicleUpgradeManager>().nonChangeableID;
                 if (wheel._Rarity == rarity && !GamePreferences.Instance.IsVehicleWheelUnlocked(nonChangeableId, wheel._UniqueID) && !this.HasRewardBeenTaken(RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL, wheel._UniqueID))
                     rewardMetaList.Add(new RewardCustomization.CustomizationRewardMeta(RewardCustomization.CustomizationRewardMeta.RewardType.WHEEL, wheel, nonChangeableId));
             }
