@@ -9,8 +9,8 @@ public class Ticket : CollectableItem {
     public LayerMask collisionMask;
 
     private Camera uiCam, collectableCam;
-    private RectTransform coinCollector;
-    private Vector2 coinsCollectedPosition;
+    private RectTransform ticketCollector;
+    private Vector2 ticketsCollectedPosition;
     private Vector3 temp, velocity;
     private bool hasReachedTarget;
 
@@ -30,12 +30,12 @@ public class Ticket : CollectableItem {
         }
         uiCam = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();
         collectableCam = GameObject.FindGameObjectWithTag("Collectable Camera").GetComponent<Camera>();
-        coinCollector = GameObject.FindGameObjectWithTag("Ticket Collector").GetComponent<RectTransform>();
+        ticketCollector = GameObject.FindGameObjectWithTag("Ticket Collector").GetComponent<RectTransform>();
 
-        Vector2 collectorPosition = coinCollector.position;
-        coinsCollectedPosition = RectTransformUtility.WorldToScreenPoint(uiCam, collectorPosition);
-        coinsCollectedPosition.y = collectableCam.pixelHeight - coinsCollectedPosition.y;
-        coinsCollectedPosition.x = collectableCam.pixelWidth - coinsCollectedPosition.x;
+        Vector2 collectorPosition = ticketCollector.position;
+        ticketsCollectedPosition = RectTransformUtility.WorldToScreenPoint(uiCam, collectorPosition);
+        ticketsCollectedPosition.y = collectableCam.pixelHeight - ticketsCollectedPosition.y;
+        ticketsCollectedPosition.x = collectableCam.pixelWidth - ticketsCollectedPosition.x;
     }
 
     void OnTriggerEnter2D(Collider2D collider) {
@@ -57,7 +57,7 @@ public class Ticket : CollectableItem {
         Update();
 
         if (isCollected) {
-            Vector3 targetPosition = collectableCam.ScreenToWorldPoint(new Vector3(coinsCollectedPosition.x, coinsCollectedPosition.y, collectableCam.transform.position.z));
+            Vector3 targetPosition = collectableCam.ScreenToWorldPoint(new Vector3(ticketsCollectedPosition.x, ticketsCollectedPosition.y, collectableCam.transform.position.z));
             targetPosition.z = 0;
             flyAccum += Time.deltaTime;
             temp = Vector3.Lerp(transform.position, targetPosition, Mathf.Clamp01(flyAccum / flyDuration));

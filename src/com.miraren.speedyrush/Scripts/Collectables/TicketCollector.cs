@@ -14,12 +14,12 @@ public class TicketCollector : MonoBehaviour {
         ticketText.text = (collectedTickets + existingTickets).FormatToString();
     }
 
-    public void OnReachedTarget(int coinValue) {
-        collectedTickets += coinValue;
-        AddCoins(coinValue);
+    public void OnReachedTarget(int ticketValue) {
+        collectedTickets += ticketValue;
+        AddTickets(ticketValue);
     }
 
-    private void AddCoins(int amount) {
+    private void AddTickets(int amount) {
         animator.Play("CoinCollectedAnimation");
         ticketText.text = (collectedTickets + existingTickets).FormatToString();
     }
