@@ -11,7 +11,7 @@ public class Ticket : CollectableItem {
     private Camera uiCam, collectableCam;
     private RectTransform ticketCollector;
     private Vector2 ticketsCollectedPosition;
-    private Vector3 temp, velocity;
+    private Vector3 flyPosition, velocity;
     private bool hasReachedTarget;
 
     public float fadeDuration;
@@ -60,9 +60,9 @@ public class Ticket : CollectableItem {
             Vector3 targetPosition = collectableCam.ScreenToWorldPoint(new Vector3(ticketsCollectedPosition.x, ticketsCollectedPosition.y, collectableCam.transform.position.z));
             targetPosition.z = 0;
             flyAccum += Time.deltaTime;
-            temp = Vector3.Lerp(transform.position, targetPosition, Mathf.Clamp01(flyAccum / flyDuration));
-            temp.z = 0;
-            transform.position = temp;
+            flyPosition = Vector3.Lerp(transform.position, targetPosition, Mathf.Clamp01(flyAccum / flyDuration));
+            flyPosition.z = 0;
+            transform.position = flyPosition;
 
             if (HasReachedTarget(targetPosition) && !hasReachedTarget) {
                 hasReachedTarget = true;
