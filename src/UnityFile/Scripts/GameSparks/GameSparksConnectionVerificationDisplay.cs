@@ -142,7 +142,6 @@ public partial class GameSparksConnectionVerificationDisplay : DisplaySingleton<
                         GamePreferences.Instance.CurrentPreferenceObj.Clear();
                     }
 
-                    JsonObject miscJSONObject = new JsonObject();
                     IDictionary<string, object> json = (IDictionary<string, object>)SimpleJson2.SimpleJson2.DeserializeObject(response.ScriptData.GetGSData("Data").GetGSData("Details").JSON);
                     foreach (KeyValuePair<string, object> entry in json)
                     {
