@@ -35,12 +35,12 @@ public class PropSelector : MonoBehaviour, ItemListScrollView.ScrollEventRecieve
 
     private void PopulateItems()
     {
-        Dictionary<PlayerCostumeSetting, bool> dictionary = new Dictionary<PlayerCostumeSetting, bool>();
-        foreach (PlayerCostumeSetting currRack in PlayerCustomizations.Instance.costumes)
+        Dictionary<PlayerCostumeSetting, bool> unlockedStates = new Dictionary<PlayerCostumeSetting, bool>();
+        foreach (PlayerCostumeSetting costume in PlayerCustomizations.Instance.costumes)
         {
-            dictionary.Add(currRack, (GamePreferences.Instance.IsCostumePartUnlocked(currRack, CostumeProp.costumePart) || currRack._CostumeRarity == ItemRarity.DEFAULT) && currRack._Prop != null);
+            unlockedStates.Add(costume, (GamePreferences.Instance.IsCostumePartUnlocked(costume, CostumeProp.costumePart) || costume._CostumeRarity == ItemRarity.DEFAULT) && costume._Prop != null);
         }
-        var ordered = dictionary.OrderByDescending(item => item.Value);
+        var ordered = unlockedStates.OrderByDescending(item => item.Value);
 
         IEnumerable<KeyValuePair<PlayerCostumeSetting, bool>> itemsToDisplay = ordered.Where(item => item.Value.Equals(true));
         var sortedByRarityUnlocked = itemsToDisplay.OrderBy(item => item.Key._CostumeRarity);
@@ -54,10 +54,10 @@ public class PropSelector : MonoBehaviour, ItemListScrollView.ScrollEventRecieve
         int index = 0;
         for (int i = 0; i < dictRarity.Count; i++)
         {
-            PlayerCostumeSetting tempCostume = dictRarity.ElementAt(i).Key;
-            if (tempCostume._Prop != null)
+            PlayerCostumeSetting costume = dictRarity.ElementAt(i).Key;
+            if (costume._Prop != null)
             {
-                propList.Add(CreateItem(index + 1, tempCostume));
+                propList.Add(CreateItem(index + 1, costume));
                 index++;
             }
         }
@@ -66,10 +66,10 @@ public class PropSelector : MonoBehaviour, ItemListScrollView.ScrollEventRecieve
 
     private CostumeProp CreateItem(int index, PlayerCostumeSetting costume)
     {
-        CostumeProp obj = Instantiate(prefab, itemList).GetComponent<CostumeProp>();
+        CostumeProp prop = Instantiate(prefab, itemList).GetComponent<CostumeProp>();
         bool selected = GamePreferences.Instance.GetCostumeProp().Equals(costume._CostumeTag);
-        obj.Initialize(index, this, null, costume, costumeManager.GetRarityBack(costume), selected);
-        return obj;
+        prop.Initialize(index, this, null, costume, costumeManager.GetRarityBack(costume), selected);
+        return prop;
     }
 
     public void UpdateSelected(CostumeProp prop)
