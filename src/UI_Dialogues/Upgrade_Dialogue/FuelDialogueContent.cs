@@ -30,12 +30,12 @@ public class FuelDialogueContent : MonoBehaviour, MissingCoinsDialogue.MissingCo
     public void UpdateContent()
     {
         VehicleUpgradeManager selectedVehicleUpgradeManager = VehicleManager.instance.GetSelectedVehicleUpgradeManager();
-        int tempFuelUpgradeLevel = selectedVehicleUpgradeManager.fuelUpgradeLevel;
+        int level = selectedVehicleUpgradeManager.fuelUpgradeLevel;
         cost = selectedVehicleUpgradeManager.GetUpgradePrice(selectedVehicleUpgradeManager.fuelUpgradeLevel);
         float currentFuelInSeconds = Mathf.RoundToInt(selectedVehicleUpgradeManager.fuelUpgrades[selectedVehicleUpgradeManager.fuelUpgradeLevel].duration * 10.0f);
-        float nextFuelInSeconds = Mathf.RoundToInt((selectedVehicleUpgradeManager.fuelUpgrades[selectedVehicleUpgradeManager.fuelUpgradeLevel == 25 ? 25 : selectedVehicleUpgradeManager.fuelUpgradeLevel + 1].duration - selectedVehicleUpgradeManager.fuelUpgrades[selectedVehicleUpgradeManager.fuelUpgradeLevel].duration) * 10.0f);
+        float fuelIncreaseInSeconds = Mathf.RoundToInt((selectedVehicleUpgradeManager.fuelUpgrades[selectedVehicleUpgradeManager.fuelUpgradeLevel == 25 ? 25 : selectedVehicleUpgradeManager.fuelUpgradeLevel + 1].duration - selectedVehicleUpgradeManager.fuelUpgrades[selectedVehicleUpgradeManager.fuelUpgradeLevel].duration) * 10.0f);
 
-        if (tempFuelUpgradeLevel == 25)
+        if (level == 25)
         {
             imageNormal.SetActive(false);
             imageMax.SetActive(true);
@@ -47,8 +47,8 @@ public class FuelDialogueContent : MonoBehaviour, MissingCoinsDialogue.MissingCo
             imageNormal.SetActive(true);
             imageMax.SetActive(false);
             balanceIncreaseText.gameObject.SetActive(true);
-            levelText.text = tempFuelUpgradeLevel + " / 25";
-            balanceIncreaseText.text = "+" + nextFuelInSeconds.ToString();
+            levelText.text = level + " / 25";
+            balanceIncreaseText.text = "+" + fuelIncreaseInSeconds.ToString();
             costText.text = cost.FormatToString();
             upgradeButton.SetActive(true);
         }
