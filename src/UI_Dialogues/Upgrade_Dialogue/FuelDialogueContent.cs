@@ -20,7 +20,7 @@ public class FuelDialogueContent : MonoBehaviour, MissingCoinsDialogue.MissingCo
     {
         this.callback = callback;
         upgradeButton.GetComponent<Button>().onClick.RemoveAllListeners();
-        upgradeButton.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(OnUpgradeButtonPressed));
+        upgradeButton.GetComponent<Button>().onClick.AddListener(OnUpgradeButtonPressed);
         UpdateContent();
     }
 
