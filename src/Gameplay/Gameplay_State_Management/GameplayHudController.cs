@@ -21,7 +21,7 @@ public class GameplayHudController : MonoBehaviour
         }
         else
         {
-            this.animator.enabled = (false);
+            this.animator.enabled = false;
         }
 
     }
@@ -34,15 +34,15 @@ public class GameplayHudController : MonoBehaviour
     public void OnGameStarted()
     {
         pauseButton.SetActive(true);
-        this.animator.enabled = (true);
+        this.animator.enabled = true;
         this.animator.Play("PauseButtonAnimation");
     }
 
     public void OnGameOver()
     {
-        this.cg.blocksRaycasts = (false);
-        this.cg.interactable = (false);
-        this.animator.enabled = (true);
+        this.cg.blocksRaycasts = false;
+        this.cg.interactable = false;
+        this.animator.enabled = true;
         this.animator.Play("Hide");
     }
 }
