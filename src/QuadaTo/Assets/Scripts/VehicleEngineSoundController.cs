@@ -125,13 +125,13 @@ public class VehicleEngineSoundController : MonoBehaviour
 
     public void GameStarted()
     {
-       int id1 = SoundManager.PlaySound(engineIdle, minVolume, true, null);
-       int id2 = SoundManager.PlaySound(engineLowRpm, minVolume, true, null);
-       int id3 = SoundManager.PlaySound(engineHighRpm, minVolume, true, null);
+       int idleId = SoundManager.PlaySound(engineIdle, minVolume, true, null);
+       int lowId = SoundManager.PlaySound(engineLowRpm, minVolume, true, null);
+       int highId = SoundManager.PlaySound(engineHighRpm, minVolume, true, null);
 
-       idleAudio = SoundManager.GetSoundAudio(id1);
-       lowAudio = SoundManager.GetSoundAudio(id2);
-       highAudio = SoundManager.GetSoundAudio(id3);
+       idleAudio = SoundManager.GetSoundAudio(idleId);
+       lowAudio = SoundManager.GetSoundAudio(lowId);
+       highAudio = SoundManager.GetSoundAudio(highId);
 
         StartEngine();      
     }
