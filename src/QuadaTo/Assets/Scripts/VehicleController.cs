@@ -114,8 +114,7 @@ public class VehicleController : MonoBehaviour
 
         public float GetCurrentOutputProgress()
         {
-            float val = Mathf.Clamp(accum, 0f, duration) / duration;
-            return val;
+            return Mathf.Clamp(accum, 0f, duration) / duration;
         }
 
         public void UpdateMotorTorque(ref JointMotor2D motor, float maxTorqueOutput)
