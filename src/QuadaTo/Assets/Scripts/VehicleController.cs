@@ -54,8 +54,8 @@ public class VehicleController : MonoBehaviour
 
         public float GetTorqueOutputScale()
         {
-            float val = Mathf.Clamp(accum * GetBoost(),0f,duration) / duration;
-            return val * val * val;
+            float normalized = Mathf.Clamp(accum * GetBoost(),0f,duration) / duration;
+            return normalized * normalized * normalized;
         }
 
         public float GetTorqueNormalized()
