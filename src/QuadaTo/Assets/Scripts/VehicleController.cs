@@ -369,7 +369,7 @@ public class VehicleController : MonoBehaviour
          if (isGameOver)
          {
              state = VehicleState.BRAKING;
-             UseBreakMotor();
+             UseBrakeMotor();
              return;
          }
 
@@ -417,7 +417,7 @@ public class VehicleController : MonoBehaviour
             
             isReversing = false;
 
-            UseBreakMotor();
+            UseBrakeMotor();
             BrakeRotation();
         }
         else if ((motionController.isGasPressed && !motionController.isBrakePressed))
@@ -444,7 +444,7 @@ public class VehicleController : MonoBehaviour
             {
                 isReversing = false;
                 state = VehicleState.BRAKING;
-                UseBreakMotor();
+                UseBrakeMotor();
                 BrakeRotation();
                 ReverseRotation();
             }
@@ -459,7 +459,7 @@ public class VehicleController : MonoBehaviour
                         if (Mathf.Abs(vehicleBody.velocity.magnitude) > reverseVelThresh && !IsOnBoat)
                         {
                             state = VehicleState.BRAKING;
-                            UseBreakMotor();
+                            UseBrakeMotor();
                             BrakeRotation();
                         }
                         else
@@ -617,7 +617,7 @@ public class VehicleController : MonoBehaviour
         reverseMotor.motorSpeed = reverseMotor.motorSpeed;
     }
 
-    void UseBreakMotor()
+    void UseBrakeMotor()
     {
         torqueDelivery.Decelerate();
         brakeDelivery.BrakesPressed();
