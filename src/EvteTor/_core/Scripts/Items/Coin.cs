@@ -10,7 +10,7 @@ public class Coin : CollectableItem
     private Camera collectableCam;
     private RectTransform coinCollector;
     private Vector2 coinsCollectedPosition;
-    private Vector3 temp;
+    private Vector3 flyPosition;
     private Vector3 velocity;
     private bool hasReachedTarget;
 
@@ -62,9 +62,9 @@ public class Coin : CollectableItem
             var targetPos = collectableCam.ScreenToWorldPoint(new Vector3(coinsCollectedPosition.x, coinsCollectedPosition.y, collectableCam.transform.position.z));
             targetPos.z = 0;
             flyAccum += Time.deltaTime;
-            temp = Vector3.Lerp(transform.position, targetPos, Mathf.Clamp01(flyAccum / flyDuration));
-            temp.z = 0;
-            transform.position = temp;
+            flyPosition = Vector3.Lerp(transform.position, targetPos, Mathf.Clamp01(flyAccum / flyDuration));
+            flyPosition.z = 0;
+            transform.position = flyPosition;
 
             if (HasReachedTarget(targetPos)  && !hasReachedTarget)
             {
