@@ -12,14 +12,14 @@ public class VehicleSpawner : MonoBehaviour
     private void Start()
     {
         //try to see if the scene was launched accidently without the menu
-        GameObject tempVeh = GameObject.FindGameObjectWithTag("Vehicle");
-        if ((tempVeh != null) )        
+        GameObject sceneVehicle = GameObject.FindGameObjectWithTag("Vehicle");
+        if ((sceneVehicle != null) )        
         {
-            terrain.agent = tempVeh.transform;
-            MonoSingleton<CameraFollower>.Instance.VehicleVCam.Follow = tempVeh.transform;
-            MonoSingleton<CameraFollower>.Instance.PlayerVCam.Follow = tempVeh.GetComponentInChildren<PlayerController>().playerHead.transform;
+            terrain.agent = sceneVehicle.transform;
+            MonoSingleton<CameraFollower>.Instance.VehicleVCam.Follow = sceneVehicle.transform;
+            MonoSingleton<CameraFollower>.Instance.PlayerVCam.Follow = sceneVehicle.GetComponentInChildren<PlayerController>().playerHead.transform;
 
-            SetVehicleDirtParticleSystem(tempVeh);
+            SetVehicleDirtParticleSystem(sceneVehicle);
             return;
         }
 
