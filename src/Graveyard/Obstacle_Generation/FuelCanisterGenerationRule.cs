@@ -12,7 +12,7 @@ public class FuelCanisterGenerationRule : MonoBehaviour, ICustomGenerator
     [Range(1, 10)]
     public int incrementInterval;
 
-    private int incrementTemp;
+    private int spawnsUntilIncrement;
     private float spawnInterval;
     private float currentDistance;
     private float distanceFromLastSpawn;
@@ -43,7 +43,7 @@ public class FuelCanisterGenerationRule : MonoBehaviour, ICustomGenerator
                 currentDistance = 0;
                 distanceFromLastSpawn = 0;
                 nextSpawnDistance = startDistance;
-                incrementTemp = incrementInterval;
+                spawnsUntilIncrement = incrementInterval;
                 spawnInterval = iGenerator.itemset.distance;
             }
         }
@@ -64,11 +64,11 @@ public class FuelCanisterGenerationRule : MonoBehaviour, ICustomGenerator
         {
             if (distanceFromLastSpawn >= nextSpawnDistance)
             {
-                incrementTemp--;
-                if(incrementTemp == 0)
+                spawnsUntilIncrement--;
+                if(spawnsUntilIncrement == 0)
                 {
                     incrementCounter++;
-                    incrementTemp = incrementInterval;
+                    spawnsUntilIncrement = incrementInterval;
                 }
                 nextSpawnDistance = startDistance + incrementDistance * incrementCounter;
                 distanceFromLastSpawn = 0;
