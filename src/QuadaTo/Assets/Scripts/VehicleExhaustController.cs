@@ -48,12 +48,12 @@ public class VehicleExhaustController : MonoBehaviour
 
     bool ShouldEmitExhaust()
     {
-        float velocityRatio = vehicleController.torqueDelivery.GetTorqueOutputScale();
+        float torqueRatio = vehicleController.torqueDelivery.GetTorqueOutputScale();
         float vehicleSpeed = vehicleBody.velocity.magnitude;
 
         float speedRatio = Mathf.Clamp(vehicleSpeed, 0, maxSpeedForEmission) / maxSpeedForEmission;
 
-        if (velocityRatio < 1 || speedRatio < 1)
+        if (torqueRatio < 1 || speedRatio < 1)
             return true;
 
         return false;
