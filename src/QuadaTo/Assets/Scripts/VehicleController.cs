@@ -54,8 +54,8 @@ public class VehicleController : MonoBehaviour
 
         public float GetTorqueOutputScale()
         {
-            float val = Mathf.Clamp(accum * GetBoost(),0f,duration) / duration;
-            return val * val * val;
+            float normalized = Mathf.Clamp(accum * GetBoost(),0f,duration) / duration;
+            return normalized * normalized * normalized;
         }
 
         public float GetTorqueNormalized()
@@ -114,8 +114,7 @@ public class VehicleController : MonoBehaviour
 
         public float GetCurrentOutputProgress()
         {
-            float val = Mathf.Clamp(accum, 0f, duration) / duration;
-            return val;
+            return Mathf.Clamp(accum, 0f, duration) / duration;
         }
 
         public void UpdateMotorTorque(ref JointMotor2D motor, float maxTorqueOutput)
@@ -370,7 +369,7 @@ public class VehicleController : MonoBehaviour
          if (isGameOver)
          {
              state = VehicleState.BRAKING;
-             UseBreakMotor();
+             UseBrakeMotor();
              return;
          }
 
@@ -418,7 +417,7 @@ public class VehicleController : MonoBehaviour
             
             isReversing = false;
 
-            UseBreakMotor();
+            UseBrakeMotor();
             BrakeRotation();
         }
         else if ((motionController.isGasPressed && !motionController.isBrakePressed))
@@ -445,7 +444,7 @@ public class VehicleController : MonoBehaviour
             {
                 isReversing = false;
                 state = VehicleState.BRAKING;
-                UseBreakMotor();
+                UseBrakeMotor();
                 BrakeRotation();
                 ReverseRotation();
             }
@@ -460,7 +459,7 @@ public class VehicleController : MonoBehaviour
                         if (Mathf.Abs(vehicleBody.velocity.magnitude) > reverseVelThresh && !IsOnBoat)
                         {
                             state = VehicleState.BRAKING;
-                            UseBreakMotor();
+                            UseBrakeMotor();
                             BrakeRotation();
                         }
                         else
@@ -618,7 +617,7 @@ public class VehicleController : MonoBehaviour
         reverseMotor.motorSpeed = reverseMotor.motorSpeed;
     }
 
-    void UseBreakMotor()
+    void UseBrakeMotor()
     {
         torqueDelivery.Decelerate();
         brakeDelivery.BrakesPressed();
