@@ -13,7 +13,7 @@ public class VehicleSpawner : MonoBehaviour
     {
         //try to see if the scene was launched accidently without the menu
         GameObject sceneVehicle = GameObject.FindGameObjectWithTag("Vehicle");
-        if ((sceneVehicle != null) )        
+        if (sceneVehicle != null)
         {
             terrain.agent = sceneVehicle.transform;
             MonoSingleton<CameraFollower>.Instance.VehicleVCam.Follow = sceneVehicle.transform;

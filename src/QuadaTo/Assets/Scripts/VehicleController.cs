@@ -70,8 +70,8 @@ public class VehicleController : MonoBehaviour
 
         public void UpdateReverseMotorTorque(ref JointMotor2D motor, float maxTorqueOutput,float reverseDurationFactor)
         {
-            float torqueDuration = Mathf.Clamp(accum * GetBoost(), 0f, duration * reverseDurationFactor) / (duration * reverseDurationFactor);
-            motor.maxMotorTorque = maxTorqueOutput * torqueDuration;
+            float torqueScale = Mathf.Clamp(accum * GetBoost(), 0f, duration * reverseDurationFactor) / (duration * reverseDurationFactor);
+            motor.maxMotorTorque = maxTorqueOutput * torqueScale;
         }
 
         public void UpdateMotorTorqueMinMax(ref JointMotor2D motor, float minTorque, float maxTorque)
@@ -266,7 +266,7 @@ public class VehicleController : MonoBehaviour
             }
         }
 
-        print("Total " + gameObject.gameObject.name + " density = " + bodyDensity);
+        print("Total " + gameObject.name + " density = " + bodyDensity);
 
         /*Getting wheel colliders for wheel materials*/
         wheelColliders = new Collider2D[frontWheelJoints.Length + rearWheelJoints.Length];
