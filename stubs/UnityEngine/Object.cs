@@ -70,8 +70,7 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
-            GameObject clone = Cloner.Clone(original, null, position, rotation);
-            return clone;
+            return Cloner.Clone(original, null, position, rotation);
         }
 
         public static void Destroy(Object obj)
