@@ -19,12 +19,12 @@ namespace SimpleJson2
             switch (element.ValueKind)
             {
                 case JsonValueKind.Object:
-                    JsonObject obj = new JsonObject();
+                    JsonObject jsonObject = new JsonObject();
                     foreach (JsonProperty property in element.EnumerateObject())
                     {
-                        obj[property.Name] = ToObject(property.Value);
+                        jsonObject[property.Name] = ToObject(property.Value);
                     }
-                    return obj;
+                    return jsonObject;
                 case JsonValueKind.Array:
                     List<object> list = new List<object>();
                     foreach (JsonElement item in element.EnumerateArray())
@@ -35,8 +35,8 @@ namespace SimpleJson2
                 case JsonValueKind.String:
                     return element.GetString();
                 case JsonValueKind.Number:
-                    long l;
-                    return element.TryGetInt64(out l) ? l : (object)element.GetDouble();
+                    long integer;
+                    return element.TryGetInt64(out integer) ? integer : (object)element.GetDouble();
                 case JsonValueKind.True:
                     return true;
                 case JsonValueKind.False:

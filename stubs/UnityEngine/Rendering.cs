@@ -217,7 +217,7 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             string state = currentState ?? string.Empty;
-            float length = stateLengths.TryGetValue(state, out float l) ? l : stateLength;
+            float length = stateLengths.TryGetValue(state, out float ownLength) ? ownLength : stateLength;
             return new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state, length = length } } };
         }
     }
