@@ -230,7 +230,6 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
         public float rateOverTime { get { return _rateOverTime; } }
-        public int maxParticles { get { return _maxParticles; } }
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public MainModule main { get { return new MainModule(this); } }

@@ -9,7 +9,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position;
         public Vector2 delta;
         public Vector2 scrollDelta;
         public List<GameObject> hovered = new List<GameObject>();
