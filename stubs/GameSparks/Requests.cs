@@ -11,7 +11,6 @@ namespace GameSparks.Api.Requests
         readonly Dictionary<string, object> attributes = new Dictionary<string, object>();
 
         public string EventKey { get; private set; }
-        public bool Durable { get; private set; }
 
         /// <summary>The attributes sent: string, long or GSData values.</summary>
         public IReadOnlyDictionary<string, object> Attributes
@@ -45,7 +44,6 @@ namespace GameSparks.Api.Requests
 
         public LogEventRequest SetDurable(bool durable)
         {
-            Durable = durable;
             return this;
         }
 
@@ -103,11 +101,9 @@ namespace GameSparks.Api.Requests
 
     public class DeviceAuthenticationRequest
     {
-        public bool Durable { get; private set; }
 
         public DeviceAuthenticationRequest SetDurable(bool durable)
         {
-            Durable = durable;
             return this;
         }
 

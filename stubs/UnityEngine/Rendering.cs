@@ -194,12 +194,10 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
     }
 
-    /// <summary>Records the state played. Each state's clip lasts <see cref="stateLength"/> seconds
-    /// unless <see cref="stateLengths"/> names another length for it.</summary>
+    /// <summary>Records the state played. Each state's clip lasts <see cref="stateLength"/> seconds.</summary>
     public class Animator : Behaviour
     {
         public float stateLength = 1f;
-        public Dictionary<string, float> stateLengths = new Dictionary<string, float>();
 
         /// <summary>The states played, the last one current.</summary>
         public readonly List<string> played = new List<string>();
@@ -217,8 +215,7 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             string state = currentState ?? string.Empty;
-            float length = stateLengths.TryGetValue(state, out float ownLength) ? ownLength : stateLength;
-            return new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state, length = length } } };
+            return new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state, length = stateLength } } };
         }
     }
 
