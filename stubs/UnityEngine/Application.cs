@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        internal static bool quitRequested;
 
         /// <summary>A writable folder: GAME_DATA_PATH when set, else a folder under the user's data folder.</summary>
         public static string persistentDataPath
@@ -57,7 +56,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            quitRequested = true;
         }
     }
 
@@ -94,17 +92,11 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
