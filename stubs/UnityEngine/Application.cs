@@ -24,6 +24,7 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        internal static bool quitRequested;
 
         /// <summary>A writable folder: GAME_DATA_PATH when set, else a folder under the user's data folder.</summary>
         public static string persistentDataPath
@@ -56,6 +57,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
+            quitRequested = true;
         }
     }
 

@@ -1,10 +1,13 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are not files here. Loading a scene destroys
-// the objects not kept with DontDestroyOnLoad at the end of the frame and makes it the active scene;
-// whoever plays the host builds the scene's objects.
+// the objects not kept with DontDestroyOnLoad at the end of the frame, makes it the active scene and
+// raises sceneLoaded; whoever plays the host builds the scene's objects.
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
+    public enum LoadSceneMode { Single, Additive }
+
     public struct Scene
     {
         public string name { get; internal set; }
@@ -16,6 +19,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Scene names in build order; a name not listed gets the next index when first loaded.</summary>
         public static readonly List<string> BuildOrder = new List<string>();
         private static Scene _active;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene()
         {
@@ -45,10 +50,12 @@ namespace UnityEngine.SceneManagement
         {
             World.UnloadScene();
             SetActive(sceneName);
+            sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
         }
 
         internal static void Reset()
         {
+            sceneLoaded = null;
             BuildOrder.Clear();
             _active = new Scene();
         }
