@@ -101,7 +101,6 @@ namespace GameSparks.Api.Requests
 
     public class DeviceAuthenticationRequest
     {
-
         public DeviceAuthenticationRequest SetDurable(bool durable)
         {
             return this;
